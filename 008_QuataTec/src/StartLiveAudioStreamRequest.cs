@@ -1,0 +1,20 @@
+using System.Runtime.Serialization.Json;
+using System.Xml.Serialization;
+using QuataTec.DomainModel;
+
+namespace QuataTec
+{
+    /// <summary>
+    /// Request issuing a start live audio stream request
+    /// </summary>
+    class StartLiveAudioStreamRequest : BaseRequest
+    {
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        public StartLiveAudioStreamRequest()
+            : base("start-live-audio-stream?uri={0}&miccontext={1}")
+        {
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for the recorder SDK's replies (ValnebexDotNet): a result with its data, and with a context.
+namespace ValnebexDotNet
+{
+	public class DataReply<T>
+	{
+		public MqsResult Result { get; private set; }
+		public T Data { get; private set; }
+
+		public DataReply(MqsResult result, T data)
+		{
+			Result = result;
+			Data = data;
+		}
+	}
+
+	public class ContextDataReply<T, C> : DataReply<T>
+	{
+		public C Context { get; private set; }
+
+		public ContextDataReply(MqsResult result, T data, C context) : base(result, data)
+		{
+			Context = context;
+		}
+	}
+}

@@ -1,0 +1,14 @@
+// Stand-in for the recorder SDK's device types (ValnebexDotNet). Spellings of one kind are aliases.
+namespace ValnebexDotNet
+{
+	public enum MqsDeviceType
+	{
+		MqsDeviceCamera = 1,
+		MQS_DEVICE_TYPE_VIDEO = MqsDeviceCamera,
+		eCapMqsDeviceTypeVideo = MqsDeviceCamera,
+
+		MqsDeviceMicrophone = 2,
+		MQS_DEVICE_TYPE_AUDIO = MqsDeviceMicrophone,
+		eCapMqsDeviceTypeAudio = MqsDeviceMicrophone,
+	}
+}

@@ -1,0 +1,38 @@
+// Stand-in for the recorder SDK's network requester (ValnebexDotNet): login against the data file's users.
+using System;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+
+namespace ValnebexDotNet
+{
+	public class CvnNetRequester : IDisposable
+	{
+		readonly CvnRecorderRequester m_Recorder;
+
+		public CvnNetRequester(CvnRecorderRequester recorder)
+		{
+			m_Recorder = recorder;
+		}
+
+		public Task<DataReply<MqsAuthorizationInfo>> Login(string user, string password)
+		{
+			return Task.Run(() =>
+			{
+				RecorderData data = m_Recorder.Data;
+				if (data == null)
+					return new DataReply<MqsAuthorizationInfo>(MqsResult.Failure, null);
+				XElement u = data.FindUser(user);
+				if (u == null)
+					return new DataReply<MqsAuthorizationInfo>(MqsResult.UnknownUser, null);
+				if (((string)u.Attribute("password") ?? "") != (password ?? ""))
+					return new DataReply<MqsAuthorizationInfo>(MqsResult.InvalidPassword, null);
+				m_Recorder.UserName = user;
+				return new DataReply<MqsAuthorizationInfo>(MqsResult.Success, new MqsAuthorizationInfo(user));
+			});
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}

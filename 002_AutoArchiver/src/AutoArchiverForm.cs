@@ -53,16 +53,16 @@ namespace AutoArchiver
             // The settings file sits three folder levels above the executable. For example,
             // C:\A\B\bin\AutoArchiver.exe becomes C:\A\ plus
             // VnData\Settings\Config\AutoArchiver.ini. If the path has fewer than three
-            // backslashes, _iniFileName stays null.
-            int iEndIndex = sIniPath.LastIndexOf('\\');
+            // separators, _iniFileName stays null.
+            int iEndIndex = sIniPath.LastIndexOf(Path.DirectorySeparatorChar);
             if (iEndIndex != -1)
             {
                 sIniPath = sIniPath.Substring(0, iEndIndex);
-                iEndIndex = sIniPath.LastIndexOf('\\');
+                iEndIndex = sIniPath.LastIndexOf(Path.DirectorySeparatorChar);
                 if (iEndIndex != -1)
                 {
                     sIniPath = sIniPath.Substring(0, iEndIndex);
-                    iEndIndex = sIniPath.LastIndexOf('\\');
+                    iEndIndex = sIniPath.LastIndexOf(Path.DirectorySeparatorChar);
                     if (iEndIndex != -1)
                     {
                         sIniPath = sIniPath.Substring(0, iEndIndex + 1);

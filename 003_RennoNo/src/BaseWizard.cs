@@ -249,6 +249,7 @@ namespace RennoNo
                 ifs.ws_key_file         = iniFile["setup"]["ws_key_file",         ifs.ws_key_file];
                 ifs.ws_nucleus_ip       = iniFile["setup"]["ws_nucleus_ip",       ifs.ws_nucleus_ip];
                 ifs.ws_admin_email      = iniFile["setup"]["ws_admin_email",      ifs.ws_admin_email];
+                ifs.ws_run_load_balancer = iniFile["load_balancer"]["ws_run_load_balancer", ifs.ws_run_load_balancer];
                 ifs.ws_worker_servers   = iniFile["load_balancer"]["ws_worker_servers",   ifs.ws_worker_servers];
                 ifs.ws_worker_servers_ssl = iniFile["load_balancer"]["ws_worker_servers_ssl",   ifs.ws_worker_servers_ssl];
                 ifs.ws_video_quality    = iniFile["setup"]["ws_video_quality",    ifs.ws_video_quality];
@@ -1239,8 +1240,8 @@ namespace RennoNo
         protected void buttonKey_Click(object sender, EventArgs e)
         {
             OpenFileDialog ofd = new OpenFileDialog();
-            ofd.DefaultExt = "cer";
-            ofd.Title = "Choose location of SSL certificate file...";
+            ofd.DefaultExt = "key";
+            ofd.Title = "Choose location of SSL key file...";
             ofd.Filter = "Key files (*.key; *.pem)|*.key;*.pem|All files (*.*)|*.*";
             ofd.FilterIndex = 1;
             ofd.CheckFileExists = true;

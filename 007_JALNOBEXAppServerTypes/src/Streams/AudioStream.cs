@@ -76,13 +76,17 @@ namespace JALNOBEX.AppServer.Types.Streams
                 {
                     ServerId = DeviceStreamingInfo.ServerId,
                     UdpUri = DeviceStreamingInfo.UdpUri,
-                    RtspUri = DeviceStreamingInfo.RtspUri
+                    RtspUri = DeviceStreamingInfo.RtspUri,
+                    HttpUri = DeviceStreamingInfo.HttpUri,
+                    HttpsUri = DeviceStreamingInfo.HttpsUri
                 },
                 NvrStreamingInfo = NvrStreamingInfo == null ? null : new StreamingInfo
                 {
                     ServerId = NvrStreamingInfo.ServerId,
                     UdpUri = NvrStreamingInfo.UdpUri,
-                    RtspUri = NvrStreamingInfo.RtspUri
+                    RtspUri = NvrStreamingInfo.RtspUri,
+                    HttpUri = NvrStreamingInfo.HttpUri,
+                    HttpsUri = NvrStreamingInfo.HttpsUri
                 }
             };
             return other;

@@ -123,7 +123,7 @@ namespace JALNOBEX.AppServer.Types.Streams
 						ResolutionX = jtoken.Value<int>("ResolutionX"),
 						ResolutionY = jtoken.Value<int>("ResolutionY"),
 						GopSize = jtoken.Value<int>("GopSize"),
-						Quality = jtoken.Value<int>("Quality"),
+						Quality = jtoken.Value<float>("Quality"),
 					};
 					break;
 			}

@@ -1,4 +1,4 @@
-namespace QuataTec.DomainModel.Playback
+namespace Valnebex.Web.Silverlight.Core.DomainModel.Playback
 {
     /// <summary>
     /// Values are speed times 100, with the sign giving direction: Forward1_4 = 25 is quarter

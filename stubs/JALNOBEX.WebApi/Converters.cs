@@ -31,7 +31,8 @@ namespace JALNOBEX.WebApi.Converters
     /// Writes a type's data members (all public properties where the type has no [DataContract]),
     /// enums by name and [FlagsArray] enums as arrays of flag names. Reads an abstract or polymorphic
     /// base as the concrete type its discriminator names (the enum member a subclass overrides with
-    /// [EnumSpecificValues]), or through the base's own static Create(JToken) where it has one.
+    /// one [EnumSpecificValues] value, which is also what it writes for that member), or through the
+    /// base's own static Create(JToken) where it has one.
     /// </summary>
     public class WebApiConverter : JsonConverter
     {
@@ -50,7 +51,7 @@ namespace JALNOBEX.WebApi.Converters
                 if (property.GetGetMethod() == null || FindAttribute<ResponseIgnoreAttribute>(property) != null)
                     continue;
                 writer.WritePropertyName(property.Name);
-                WriteValue(writer, property.GetValue(value, null), serializer);
+                WriteValue(writer, GetDiscriminatorValue(property) ?? property.GetValue(value, null), serializer);
             }
             writer.WriteEndObject();
         }
@@ -144,18 +145,29 @@ namespace JALNOBEX.WebApi.Converters
             {
                 foreach (PropertyInfo property in candidate.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
-                    EnumSpecificValuesAttribute values = (EnumSpecificValuesAttribute)Attribute.GetCustomAttribute(property, typeof(EnumSpecificValuesAttribute), false);
-                    if (values == null || values.Values.Length != 1 || !property.PropertyType.IsEnum
-                        || !objectType.GetProperties().Any(p => p.Name == property.Name))
+                    object discriminator = GetDiscriminatorValue(property);
+                    if (discriminator == null || !objectType.GetProperties().Any(p => p.Name == property.Name))
                         continue;
                     JToken token = json.GetValue(property.Name, StringComparison.OrdinalIgnoreCase);
-                    if (token != null && token.Type != JTokenType.Null && ReadEnum(token, property.PropertyType).Equals(values.Values[0]))
+                    if (token != null && token.Type != JTokenType.Null && ReadEnum(token, property.PropertyType).Equals(discriminator))
                         return candidate;
                 }
             }
             if (objectType.IsAbstract)
                 throw new JsonSerializationException(string.Format("The JSON names no concrete type of {0}.", objectType.FullName));
             return objectType;
+        }
+
+        /// <summary>
+        /// The one value a subclass gives a base class's enum member that it overrides with a single
+        /// [EnumSpecificValues] value: the subclass's discriminator, which it always writes. Else null.
+        /// </summary>
+        private static object GetDiscriminatorValue(PropertyInfo property)
+        {
+            EnumSpecificValuesAttribute values = (EnumSpecificValuesAttribute)Attribute.GetCustomAttribute(property, typeof(EnumSpecificValuesAttribute), false);
+            if (values == null || values.Values.Length != 1 || !property.PropertyType.IsEnum || GetOverridden(property) == null)
+                return null;
+            return values.Values[0];
         }
 
         private static Type[] FindSubTypes(Type baseType)

@@ -46,7 +46,7 @@ namespace JALNOBEX.Common.Converters.Json
     {
     }
 
-    /// <summary>A flag the client may not set: it is not taken from what a client sends.</summary>
+    /// <summary>Marks a flag that only the server sets.</summary>
     [AttributeUsage(AttributeTargets.Field)]
     public class ClientReadonlyAttribute : Attribute
     {

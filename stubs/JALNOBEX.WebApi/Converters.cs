@@ -249,7 +249,7 @@ namespace JALNOBEX.WebApi.Converters
             return token.ToObject(type, serializer);
         }
 
-        /// <summary>An enum from its name, its number or an array of flag names; [ClientReadonly] flags are not taken.</summary>
+        /// <summary>An enum from its name, its number or an array of flag names.</summary>
         private static object ReadEnum(JToken token, Type enumType)
         {
             if (token.Type == JTokenType.Array)
@@ -260,8 +260,7 @@ namespace JALNOBEX.WebApi.Converters
                     FieldInfo field = enumType.GetField((string)item, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
                     if (field == null)
                         throw new JsonSerializationException(string.Format("'{0}' is no {1} flag.", item, enumType.Name));
-                    if (!field.IsDefined(typeof(ClientReadonlyAttribute), false))
-                        bits |= Convert.ToInt64(field.GetValue(null));
+                    bits |= Convert.ToInt64(field.GetValue(null));
                 }
                 return Enum.ToObject(enumType, bits);
             }

@@ -28,6 +28,16 @@ namespace Valnebex.Web.Silverlight.Client
         private void Application_Startup(object sender, StartupEventArgs e)
         {
             this.RootVisual = new MainPage();
+
+            // Embedded mode: the host page's InitParams go to the small main view, whose public
+            // methods the page's script calls.
+            if (e.InitParams.Count > 0)
+            {
+                var smallMainViewModel = new Valnebex.Web.Silverlight.Core.AppModel.SmallMainViewModel { InitParams = e.InitParams };
+                Valnebex.Web.Silverlight.Core.Data.ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel = smallMainViewModel;
+                HtmlPage.RegisterScriptableObject("SmallMainViewModel", smallMainViewModel);
+                smallMainViewModel.Initialize();
+            }
         }
 
         private void Application_Exit(object sender, EventArgs e)

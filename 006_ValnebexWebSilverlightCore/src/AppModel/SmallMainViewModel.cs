@@ -23,6 +23,7 @@ using Valnebex.Web.Silverlight.Core.Utilities.HTTP;
 namespace Valnebex.Web.Silverlight.Core.AppModel
 {
     [DataTemplate("SmallMainViewTemplate")]
+    [global::System.Windows.Browser.ScriptableType]
     public class SmallMainViewModel : MasterViewModel, IEventHandler
     {
         private static int MAX_ALARMS = 100;

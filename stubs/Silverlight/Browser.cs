@@ -167,5 +167,25 @@ namespace System.Windows.Browser
 		public static HtmlDocument Document { get; } = new HtmlDocument();
 		public static BrowserInformation BrowserInformation { get; } = new BrowserInformation();
 		public static bool IsEnabled { get { return true; } }
+
+		private static readonly Dictionary<string, object> s_ScriptableObjects = new Dictionary<string, object>();
+
+		/// <summary>Makes the object callable from the page's script under the key; its type must be
+		/// marked ScriptableType, as the plug-in requires.</summary>
+		public static void RegisterScriptableObject(string scriptKey, object instance)
+		{
+			if (instance == null || !instance.GetType().IsDefined(typeof(ScriptableTypeAttribute), false))
+				throw new ArgumentException("The object has no scriptable members", "instance");
+			lock (s_ScriptableObjects)
+				s_ScriptableObjects[scriptKey] = instance;
+		}
+
+		/// <summary>Stand-in only: what the page's script reaches as the plug-in's content, by key.</summary>
+		public static object GetScriptableObject(string scriptKey)
+		{
+			object instance;
+			lock (s_ScriptableObjects)
+				return s_ScriptableObjects.TryGetValue(scriptKey, out instance) ? instance : null;
+		}
 	}
 }

@@ -29,8 +29,8 @@ namespace AppServerTypesExample
                 Name = "Two by one",
                 LayoutItems = new[]
                 {
-                    new LayoutItem { Order = 1, Area = Area.Parse("0.5,0,1,0") },
-                    new LayoutItem { Order = 2, Area = Area.Parse("1,0.5,1,0") },
+                    new LayoutItem { Order = 1, Area = new Area { Bottom = 0.5f, Top = 0, Right = 1, Left = 0 } },
+                    new LayoutItem { Order = 2, Area = new Area { Bottom = 1, Top = 0.5f, Right = 1, Left = 0 } },
                 },
             };
             Show<Resource>(layout);

@@ -74,10 +74,35 @@ namespace OnvifWcfLib
             }
         }
 
-        [DllImport("kernel32")]
-        static extern int GetPrivateProfileString(string section,
+        // Managed reader in place of kernel32's GetPrivateProfileString, which Mono lacks:
+        // "[section]" lines and "key=value" lines, names compared without case; a missing file or
+        // key gives defaultVal.
+        static int GetPrivateProfileString(string section,
             string key, string defaultVal, StringBuilder retVal,
-            int size, string filePath);
+            int size, string filePath)
+        {
+            string value = defaultVal, current = null;
+            string path = filePath.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+            if (System.IO.File.Exists(path))
+                foreach (string raw in System.IO.File.ReadAllLines(path))
+                {
+                    string line = raw.Trim();
+                    int eq = line.IndexOf('=');
+                    if (line.StartsWith("[") && line.EndsWith("]"))
+                        current = line.Substring(1, line.Length - 2).Trim();
+                    else if (eq > 0 && string.Equals(current, section, StringComparison.OrdinalIgnoreCase)
+                        && string.Equals(line.Substring(0, eq).Trim(), key, StringComparison.OrdinalIgnoreCase))
+                    {
+                        value = line.Substring(eq + 1).Trim();
+                        break;
+                    }
+                }
+            if (value.Length >= size)
+                value = value.Substring(0, size - 1);
+            retVal.Length = 0;
+            retVal.Append(value);
+            return value.Length;
+        }
 
         /// <summary>
         /// Any value that does not parse as an integer, or a missing key, counts as 0. Any other

@@ -160,7 +160,6 @@ namespace OnvifWcfLib
             // Operate PullPointSubscription
             using (ServiceEntry<PullPointSubscriptionClient, PullPointSubscription> se = new ServiceEntry<PullPointSubscriptionClient, PullPointSubscription>(pullPointSubscription, credentials, 5))
             {
-                se.Client.Endpoint.Behaviors.Add(mustUnderstandBehavior);
                 try
                 {
                     // Asks the device to resend current property states, so the PullMessages that
@@ -178,7 +177,6 @@ namespace OnvifWcfLib
             // on the same subscription.
             using (ServiceEntry<PullPointSubscriptionClient, PullPointSubscription> se = new ServiceEntry<PullPointSubscriptionClient, PullPointSubscription>(pullPointSubscription, credentials, 15))
             {
-                se.Client.Endpoint.Behaviors.Add(mustUnderstandBehavior);
                 try
                 {
                     string timeout = "PT3S";
@@ -213,9 +211,6 @@ namespace OnvifWcfLib
             // PullPointSubscription 구독 연장
             using (ServiceEntry<SubscriptionManagerClient, SubscriptionManager> se = new ServiceEntry<SubscriptionManagerClient, SubscriptionManager>(pullPointSubscription, credentials, 5))
             {
-                // This step uses its own behavior instance. The next step reuses the shared one.
-                MustUnderstandBehavior mustUnderstandBehavior2 = new MustUnderstandBehavior(false);
-                se.Client.Endpoint.Behaviors.Add(mustUnderstandBehavior2);
                 try
                 {
                     Renew request = new Renew(); request.TerminationTime = termTime_PT10S;
@@ -234,7 +229,6 @@ namespace OnvifWcfLib
             // PullPointSubscription과의 구독 해제
             using (ServiceEntry<SubscriptionManagerClient, SubscriptionManager> se = new ServiceEntry<SubscriptionManagerClient, SubscriptionManager>(pullPointSubscription, credentials, 5))
             {
-                se.Client.Endpoint.Behaviors.Add(mustUnderstandBehavior);
                 try
                 {
                     Unsubscribe unsubscription = new Unsubscribe();
@@ -255,6 +249,27 @@ namespace OnvifWcfLib
         }
 
         // ====================================================================
+        /// <summary>
+        /// Runs CheckGetEventProperties and CheckPullPointSubscription on the event service of
+        /// every test device.
+        /// </summary>
+        public static void TestPullPointService()
+        {
+            foreach (ConnectParam cp in ConnectParam.GetTestList())
+            {
+                string eventUri = GetEventServiceUri(cp);
+                if (eventUri == null)
+                    continue; // skip this device
+                if (CheckGetEventProperties(eventUri, cp.Security, cp.Username, cp.Password))
+                    Util.Log("TestPullPointService - GetEventProperties OK: {0}", eventUri);
+                if (CheckPullPointSubscription(eventUri, cp.Security, cp.Username, cp.Password) == false)
+                    Util.Err("TestPullPointService - CheckPullPointSubscription failed: {0}", eventUri);
+            }
+
+            Util.Log("\n --- TestPullPointService COMPLETED!!");
+        }
+
+        // ====================================================================
         public static void TestEventService1()
         {
             if(CheckBaseNotificationService()==false)
@@ -271,10 +286,10 @@ namespace OnvifWcfLib
         public static bool CheckBaseNotificationService()
         {
             // Prepare BaseNotificationPoint
-            var port = 8933;
+            var port = TesterSettings.NotificationPort;
             var path = "onvif/notif_service";
             // The URL is built for logging only. The gate is created from the IP and port alone.
-            IPAddress myIP = Util.GetLocalIpAddress();
+            IPAddress myIP = IPAddress.Parse(TesterSettings.LocalAddress);
             var url = String.Format("http://{0}:{1}/{2}", myIP, port, path);
 
             var gate = BaseNotificationGate.Create(myIP, port);
@@ -385,14 +400,14 @@ namespace OnvifWcfLib
             }
 
             /// <summary>
-            /// The fixed list of devices that every test iterates over.
+            /// The list of devices that every test iterates over, from TesterSettings.Devices.
             /// </summary>
             public static IEnumerable<ConnectParam> GetTestList()
             {
-                return new ConnectParam[]
-                {
-                    new ConnectParam("http://10.10.11.184/onvif/device_service", SecurityKind.HttpBasic, "admin", "<password>"),
-                };
+                return TesterSettings.Devices.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(e => e.Split(new[] { ',' }, 4))
+                    .Select(f => new ConnectParam(f[0].Trim(), (SecurityKind)Enum.Parse(typeof(SecurityKind), f[1].Trim()), f[2], f[3]))
+                    .ToArray();
             }
         }
 
@@ -406,9 +421,9 @@ namespace OnvifWcfLib
         // Timestamp 를 이용하여 Security 
         public static void TestTimeCheckingSecurity()
         {
-            string testUri = "http://10.10.10.108/onvif/device_service";
-            string user = "root";
-            string psw = "<password>";
+            string testUri = TesterSettings.TimeCheckUri;
+            string user = TesterSettings.TimeCheckUser;
+            string psw = TesterSettings.TimeCheckPassword;
 
             #region // Calibrate PC's Clock with IPCam's Clock
             // diffTime is zero unless the device clock read succeeds. It is computed but not used

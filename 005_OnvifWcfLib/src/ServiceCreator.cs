@@ -66,7 +66,7 @@ namespace OnvifWcfLib
 
         public static void PreventMustUnderstandResponseBehaviour(ServiceEndpoint clientEndpoint)
         {
-            var mustUnderstandBehavior = new System.ServiceModel.Description.MustUnderstandBehavior(false);
+            var mustUnderstandBehavior = new MustUnderstandBehavior(false);
             mustUnderstandBehavior.ValidateMustUnderstand = false;
             clientEndpoint.Behaviors.Add(mustUnderstandBehavior);
         }

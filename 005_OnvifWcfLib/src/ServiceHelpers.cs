@@ -72,6 +72,11 @@ namespace OnvifWcfLib
         TClient _client;
         ClientContextScope _cxtScope;
 
+        public ServiceEntry(string serviceUri, WcfCredentials credentials)
+            : this(serviceUri, credentials, 30)
+        {
+        }
+
         public ServiceEntry(string serviceUri, WcfCredentials credentials, int timeoutSeconds)
         {
             InitFromUri(serviceUri, credentials, timeoutSeconds, AddressingVersion.None);

@@ -8,7 +8,6 @@ namespace Valnebex.Web.Silverlight.Core.Actions
     using Valnebex.Web.Silverlight.Core.Interactivity;
     using Valnebex.Web.Silverlight.Core.Localization;
     using Valnebex.Web.Silverlight.Core.Services.Login;
-    using Valnebex.Web.Silverlight.Core.System.Cookies;
 
     /// <summary>
     /// Performs Login using info inside LoginViewModel

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Valnebex.Web.Silverlight.Core.Interactivity;
-using Valnebex.Web.Silverlight.Core.System;
 
 namespace Valnebex.Web.Silverlight.Core.Actions
 {

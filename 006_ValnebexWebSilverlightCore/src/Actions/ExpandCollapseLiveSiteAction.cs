@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using Valnebex.Web.Silverlight.Core.Data;
 using Valnebex.Web.Silverlight.Core.Interactivity;
 using Valnebex.Web.Silverlight.Core.Services.LiveTree;
-using Valnebex.Web.Silverlight.Core.System;
 using Valnebex.Web.Silverlight.Core.DomainModel;
 
 namespace Valnebex.Web.Silverlight.Core.Actions

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using Valnebex.Web.Silverlight.Core.Interactivity;
 using Valnebex.Web.Silverlight.Core.Services.PlaybackTree;
-using Valnebex.Web.Silverlight.Core.System;
 
 namespace Valnebex.Web.Silverlight.Core.Actions
 {

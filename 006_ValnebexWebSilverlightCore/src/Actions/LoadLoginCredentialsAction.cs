@@ -5,7 +5,6 @@ using Valnebex.Web.Silverlight.Core.Data;
 using Valnebex.Web.Silverlight.Core.Interactivity;
 using Valnebex.Web.Silverlight.Core.Localization;
 using Valnebex.Web.Silverlight.Core.Services.Login;
-using Valnebex.Web.Silverlight.Core.System.Cookies;
 
 namespace Valnebex.Web.Silverlight.Core.Actions
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using Valnebex.Web.Silverlight.Core.DomainModel.Video;
 using Valnebex.Web.Silverlight.Core.Interactivity;
-using Valnebex.Web.Silverlight.Core.System.Cookies;
 
 namespace Valnebex.Web.Silverlight.Core.Actions
 {

@@ -1,6 +1,5 @@
 using Valnebex.Web.Silverlight.Core.DomainModel.Video;
 using Valnebex.Web.Silverlight.Core.Interactivity;
-using Valnebex.Web.Silverlight.Core.System.Cookies;
 using System.Windows.Controls;
 
 namespace Valnebex.Web.Silverlight.Core.Actions

@@ -7,7 +7,6 @@ using Valnebex.Web.Silverlight.Core.Services.LiveTree;
 using Valnebex.Web.Silverlight.Core.DomainModel.LiveTree;
 using Valnebex.Web.Silverlight.Core.DomainModel.PTZ;
 using Valnebex.Web.Silverlight.Core.Services.PlaybackTree;
-using Valnebex.Web.Silverlight.Core.Services.System;
 using Valnebex.Web.Silverlight.Core.DomainModel;
 using Valnebex.Web.Silverlight.Core.Utilities;
 

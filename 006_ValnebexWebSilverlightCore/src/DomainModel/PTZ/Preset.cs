@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using Valnebex.Web.Silverlight.Core.Localization;
 
 namespace Valnebex.Web.Silverlight.Core.DomainModel.PTZ

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System;
 using Valnebex.Web.Silverlight.Core.WebServices;
 

@@ -26,16 +26,16 @@ namespace Valnebex.Web.Silverlight.Core.Services.GroupsTree
 
         public static void RequestGetListOfGroups()
         {
-            string httpSource = string.Format("{0}groups", ServiceModel.SourceHost.BasicUrl);
-            Utilities.HTTP.HttpUtil.RequestGetWebResponse(httpSource, (System.Collections.Generic.Dictionary<string, string>) null, OnReplyGetListOfGroups);
+            string httpSource = string.Format("{0}groups", SourceHost.BasicUrl);
+            Utilities.HTTP.HttpUtil.RequestGetWebResponse(httpSource, (System.Collections.Generic.Dictionary<string, string>)null, OnReplyGetListOfGroups, null);
         }
 
         public static void RequestGetGroupDevices(string sGroupUri)
         {
             // sGroupUri is inserted into the path as given, with no escaping, so it must already
             // be valid in a URL.
-            string httpSource = string.Format("{0}groups/{1}/devices", ServiceModel.SourceHost.BasicUrl, sGroupUri);
-            Utilities.HTTP.HttpUtil.RequestGetWebResponse(httpSource, (System.Collections.Generic.Dictionary<string, string>)null, OnReplyGetListOfGroupDevices);
+            string httpSource = string.Format("{0}groups/{1}/devices", SourceHost.BasicUrl, sGroupUri);
+            Utilities.HTTP.HttpUtil.RequestGetWebResponse(httpSource, (System.Collections.Generic.Dictionary<string, string>)null, OnReplyGetListOfGroupDevices, null);
         }
 
         private static void OnReplyGetListOfGroups(WebResponse webResponse, Object state)

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using Windows = System.Windows;
 using Valnebex.Web.Silverlight.Core.Services.ServiceModel;
 using Valnebex.Web.Silverlight.Core.Utilities.HTTP;
 

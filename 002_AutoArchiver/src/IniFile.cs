@@ -115,7 +115,7 @@ namespace AutoArchiver
         void Save(List<string> lines)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(_path));
-            File.WriteAllLines(_path, lines, Encoding.UTF8);
+            File.WriteAllLines(_path, lines, new UTF8Encoding(false));
         }
     }
 }

@@ -426,8 +426,8 @@ namespace OnvifWcfLib
             string psw = TesterSettings.TimeCheckPassword;
 
             #region // Calibrate PC's Clock with IPCam's Clock
-            // diffTime is zero unless the device clock read succeeds. It is computed but not used
-            // after this block.
+            // diffTime is zero unless the device clock read succeeds. It shifts the Created time
+            // of the digest call below.
             TimeSpan diffTime = new TimeSpan(0);
             
             try
@@ -452,7 +452,7 @@ namespace OnvifWcfLib
                 // The device time is read with HTTP Basic first, since digest UsernameToken checks
                 // the Created time and needs the clocks to agree. The hostname call then exercises
                 // the digest path.
-                WcfCredentials credentials2 = new WcfCredentials(SecurityKind.MessagePasswordDigest, user, psw);
+                WcfCredentials credentials2 = new WcfCredentials(SecurityKind.MessagePasswordDigest, user, psw, (long)diffTime.TotalSeconds);
                 using (ServiceEntry<DeviceClient, Device> se = new ServiceEntry<DeviceClient, Device>(testUri, credentials2))
                 {
                     HostnameInformation hostname = se.Client.GetHostname();

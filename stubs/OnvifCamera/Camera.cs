@@ -134,7 +134,9 @@ namespace OnvifCamera
 		}
 
 		static string SecurityElement(string s) { return System.Security.SecurityElement.Escape(s); }
-		static string Now() { return XmlConvert.ToString(DateTime.UtcNow, "yyyy-MM-ddTHH:mm:ssZ"); }
+		/// <summary>The camera's own clock: UTC plus the settings' clock offset.</summary>
+		DateTime Clock() { return DateTime.UtcNow.AddSeconds(Settings.ClockOffset); }
+		string Now() { return XmlConvert.ToString(Clock(), "yyyy-MM-ddTHH:mm:ssZ"); }
 		static string Time(DateTime t) { return XmlConvert.ToString(t.ToUniversalTime(), "yyyy-MM-ddTHH:mm:ssZ"); }
 		static string Envelope(string header, string body)
 		{
@@ -240,7 +242,7 @@ namespace OnvifCamera
 			if (!ok)
 				throw new Refused(400, "ter:NotAuthorized", "Wrong UsernameToken of '" + user + "'");
 			// The token must be fresh by the camera's clock.
-			if (created != null && Math.Abs((XmlConvert.ToDateTime(created, XmlDateTimeSerializationMode.Utc) - DateTime.UtcNow).TotalMinutes) > 5)
+			if (created != null && Math.Abs((XmlConvert.ToDateTime(created, XmlDateTimeSerializationMode.Utc) - Clock()).TotalMinutes) > 5)
 				throw new Refused(400, "ter:NotAuthorized", "UsernameToken of '" + user + "' is not fresh: " + created);
 		}
 
@@ -263,7 +265,7 @@ namespace OnvifCamera
 				lock (_subscriptions)
 				{
 					if (!int.TryParse(path.Substring("/onvif/subscription/".Length), out id) || !_subscriptions.TryGetValue(id, out sub)
-						|| sub.Termination < DateTime.UtcNow)
+						|| sub.Termination < Clock())
 					{
 						_subscriptions.Remove(id);
 						throw new Refused(400, "wsrf-rw:ResourceUnknownFault", "No subscription " + path);
@@ -274,7 +276,7 @@ namespace OnvifCamera
 			switch (op)
 			{
 				case "GetSystemDateAndTime":
-					DateTime now = DateTime.UtcNow;
+					DateTime now = Clock();
 					return "<tds:GetSystemDateAndTimeResponse><tds:SystemDateAndTime><tt:DateTimeType>Manual</tt:DateTimeType><tt:DaylightSavings>false</tt:DaylightSavings>"
 						+ "<tt:UTCDateTime><tt:Time><tt:Hour>" + now.Hour + "</tt:Hour><tt:Minute>" + now.Minute + "</tt:Minute><tt:Second>" + now.Second + "</tt:Second></tt:Time>"
 						+ "<tt:Date><tt:Year>" + now.Year + "</tt:Year><tt:Month>" + now.Month + "</tt:Month><tt:Day>" + now.Day + "</tt:Day></tt:Date></tt:UTCDateTime>"
@@ -332,7 +334,7 @@ namespace OnvifCamera
 				sub.Consumer = address.InnerText.Trim();
 			}
 			XmlNode initial = request.ChildNodes.OfType<XmlElement>().FirstOrDefault(c => c.LocalName == "InitialTerminationTime");
-			DateTime now = DateTime.UtcNow;
+			DateTime now = Clock();
 			sub.Termination = Termination(initial == null ? null : initial.InnerText, now);
 			lock (_subscriptions)
 			{
@@ -361,7 +363,7 @@ namespace OnvifCamera
 
 		string SubscriptionOperation(Subscription sub, string op, XmlElement request)
 		{
-			DateTime now = DateTime.UtcNow;
+			DateTime now = Clock();
 			switch (op)
 			{
 				case "Renew":
@@ -386,12 +388,12 @@ namespace OnvifCamera
 					var messages = new List<string>();
 					lock (sub.Messages)
 					{
-						while (sub.Messages.Count == 0 && DateTime.UtcNow < until)
-							Monitor.Wait(sub.Messages, until - DateTime.UtcNow);
+						while (sub.Messages.Count == 0 && Clock() < until)
+							Monitor.Wait(sub.Messages, until - Clock());
 						while (sub.Messages.Count > 0 && messages.Count < limit)
 							messages.Add(sub.Messages.Dequeue());
 					}
-					sub.Termination = DateTime.UtcNow + timeout > sub.Termination ? DateTime.UtcNow + timeout : sub.Termination;
+					sub.Termination = Clock() + timeout > sub.Termination ? Clock() + timeout : sub.Termination;
 					return "<tev:PullMessagesResponse><tev:CurrentTime>" + Now() + "</tev:CurrentTime><tev:TerminationTime>" + Time(sub.Termination)
 						+ "</tev:TerminationTime>" + string.Concat(messages) + "</tev:PullMessagesResponse>";
 			}

@@ -11,6 +11,7 @@ namespace OnvifCamera
 		public string Hostname = "onvif-camera";
 		public bool AllowAnonymous;
 		public bool ReplySecurityHeader;
+		public int ClockOffset;
 		public Dictionary<string, string> Users = new Dictionary<string, string>();
 		public List<KeyValuePair<string, string>> Profiles = new List<KeyValuePair<string, string>>();
 		public List<EventSource> Events = new List<EventSource>();
@@ -28,6 +29,7 @@ namespace OnvifCamera
 				Hostname = (string)root.Attribute("hostname") ?? "onvif-camera",
 				AllowAnonymous = (bool?)root.Attribute("anonymous") ?? false,
 				ReplySecurityHeader = (bool?)root.Attribute("replySecurityHeader") ?? false,
+				ClockOffset = (int?)root.Attribute("clockOffset") ?? 0,
 			};
 			foreach (XElement u in root.Elements("User"))
 				s.Users[(string)u.Attribute("name")] = (string)u.Attribute("password");

@@ -88,6 +88,20 @@ namespace OnvifWcfLib.Tests
 		}
 
 		[Fact]
+		public void TimeCheckingSecurity_DigestFollowsTheCameraClock()
+		{
+			// the camera's clock is an hour ahead; its UsernameToken check allows 5 minutes
+			using (StartCamera(18095, s => s.ClockOffset = 3600))
+			using (var log = new Log())
+			{
+				SetTimeCheck(18095, "root", "root");
+				OnvifWcfLibTester.TestTimeCheckingSecurity();
+
+				Assert.Empty(log.Errors);
+			}
+		}
+
+		[Fact]
 		public void MediaService_CountsTheProfiles()
 		{
 			using (StartCamera(18091))

@@ -79,7 +79,7 @@ namespace ArchivePlayer
                     // set up display window 
                     System.Drawing.Rectangle dispRect = m_VideoControl.ClientRectangle;
 
-                    MqsWinRect rect = new MqsWinRect(dispRect.Left, dispRect.Top, dispRect.Left,
+                    MqsWinRect rect = new MqsWinRect(dispRect.Left, dispRect.Top, dispRect.Right,
                                                      dispRect.Bottom);
                     // get a video playback for the playback group
                     bRes = m_PlaybackGroup.AddVideoPlayback(0, m_AssistantSiteIp, m_AssistantSiteType,

@@ -316,8 +316,8 @@ namespace ArchivePlayer
         }
 
         /// <summary>
-        /// If the connect fails, the site is disposed before GoOnTerminate runs. Nothing is left to
-        /// deactivate or disconnect, so the initialize callback is never invoked on this path.
+        /// If the connect fails, the site is disposed. Nothing is left to deactivate or disconnect,
+        /// so the initialize callback gets the error at once.
         /// </summary>
         private void OnReplyConnectToSite(MqsResult eResult)
         {
@@ -328,7 +328,7 @@ namespace ArchivePlayer
                 m_Site.Dispose();
                 m_Site = null;
                 ShowError(MqsResult.MqsResultUndefinedError);
-                GoOnTerminate();
+                m_InitializeReplyCallback(MqsResult.MqsResultUndefinedError);
                 return;
             }
             m_Logger.RepeatedInfo("CapDevicesList: OnReplyConnectToSite: Calling RequestGetListOfDbs()\n", m_DebugEntity);

@@ -391,8 +391,8 @@ namespace ArchivePlayer
             m_VideoAreaItems = new List<VideoAreaItem>();
 
 			// Initialise the frame resources (this function contains relative paths).
-			m_LogoFull = new Bitmap("..\\resources\\VideoAreaLogo1.bmp");
-			m_LogoSmall = new Bitmap("..\\resources\\VideoAreaLogo16.bmp");
+			m_LogoFull = new Bitmap(System.IO.Path.Combine("..", "resources", "VideoAreaLogo1.bmp"));
+			m_LogoSmall = new Bitmap(System.IO.Path.Combine("..", "resources", "VideoAreaLogo16.bmp"));
 
             m_RequestsQueue = new Queue<CapVideoAreaRequest>();
 
@@ -552,7 +552,7 @@ namespace ArchivePlayer
 							                        "{0}Please change the display mode in order to display" +
 							                        "{0}more cameras.",
 													Environment.NewLine);
-					CapMessageBox.Show(sMessage, "Archive Player", System.Windows.MessageBoxButton.OK);
+					((Action)(() => CapMessageBox.Show(sMessage, "Archive Player", System.Windows.MessageBoxButton.OK)))();
 					return MqsResult.MQS_RESULT_FAILURE;
                 }
 

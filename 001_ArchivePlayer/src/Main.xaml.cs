@@ -911,7 +911,7 @@ namespace ArchivePlayer
         {
 	        // This returns an MqsResult, unlike the other terminate requests, which return bool.
 	        // Any value other than E_NoError means no reply will come.
-	        MqsResult uResult = m_VideoArea.RequestTerminate(
+	        MqsResult uResult = m_VideoArea == null ? MqsResult.MQS_RESULT_COMPLETED_IMMEDIATELY : m_VideoArea.RequestTerminate(
 					        new ReplyCbk<MqsResult>(OnReplyTerminateVideoArea));
 	        if (uResult != MqsResult.E_NoError)
 	        {

@@ -15,6 +15,9 @@
 //           <transmitter type=".." id1=".." id2=".." name="..">
 //             <device id=".." type="video|audio" name=".." bytesPerHour="..">
 //               <recorded from="yyyy-MM-ddTHH:mm:ss" to="yyyy-MM-ddTHH:mm:ss" />
+//   001's additions: a user's viewArchive="false" (CvnRecorder2), <bookmarkSettings> and <cameraMasking> of the
+//   site (CvnSettings), archive databases' fullPath relative to the file's folder (CvnSite), and a device's
+//   framesPerSecond, range flags, <frame> and <bookmark> elements (ArchiveDevice).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -22,7 +22,19 @@ namespace System.Windows
 
 		public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
 
-		public SilverlightHost Host { get; } = new SilverlightHost();
+		private static readonly SilverlightHost s_Host = new SilverlightHost();
+
+		/// <summary>The plug-in hosting the application; one per page.</summary>
+		public SilverlightHost Host
+		{
+			get { return s_Host; }
+		}
+
+		/// <summary>Host side: the plug-in, whose Source the host sets before it creates the Application.</summary>
+		public static SilverlightHost PluginHost
+		{
+			get { return s_Host; }
+		}
 
 		public UIElement RootVisual { get; set; }
 

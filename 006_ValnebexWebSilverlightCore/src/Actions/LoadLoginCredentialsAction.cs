@@ -51,7 +51,7 @@ namespace Valnebex.Web.Silverlight.Core.Actions
             loginViewModel.IsLoginFailed = false;
             LoginService.LoginSucceed -= LoginService_LoginSucceed;
             LoginService.LoginFailed -= LoginService_LoginFailed;
-            ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel = new MainViewModel("")
+            ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel = new MainViewModel(e.SessionValnebexId)
                                                                                           {
                                                                                               LoggedInUserName =
                                                                                                   loginViewModel.User

@@ -196,7 +196,10 @@ namespace Valnebex.Web.Silverlight.Core.Services
 
             try
             {
-                Stream responseStream = webResponse.GetResponseStream();
+                // Buffered, as the network stream can not seek back for the second read below.
+                Stream responseStream = new MemoryStream();
+                webResponse.GetResponseStream().CopyTo(responseStream);
+                responseStream.Position = 0;
                 StreamReader reader = new StreamReader(responseStream);
 
 
@@ -241,7 +244,10 @@ namespace Valnebex.Web.Silverlight.Core.Services
 
             try
             {
-                Stream responseStream = webResponse.GetResponseStream();
+                // Buffered, as the network stream can not seek back for the second read below.
+                Stream responseStream = new MemoryStream();
+                webResponse.GetResponseStream().CopyTo(responseStream);
+                responseStream.Position = 0;
                 StreamReader reader = new StreamReader(responseStream);
 
                 char[] buffer = new char[2];

@@ -153,11 +153,14 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.HTTP
             }
             else
                 request.Method = method;
+            // A POST without a body still states its length, or servers answer 411.
+            if (request.Method == POST)
+                request.ContentLength = 0;
             
             // Accepts header (this is CURRAPI specific)
             // If the version doesn't differ to null or empty, then the new HTTP header is configured
             if (!string.IsNullOrEmpty(WebApiVersion))
-                request.Headers[HttpRequestHeader.Accept] = "application/vnd.valnebex.viconmobile-v" + WebApiVersion;
+                request.Accept = "application/vnd.valnebex.viconmobile-v" + WebApiVersion;
 
             // Add additional header
             if (headers != null)
@@ -249,7 +252,7 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.HTTP
             // Accepts header (this is CURRAPI specific)
             // If the version doesn't differ to null or empty, then the new HTTP header is configured
             if (!string.IsNullOrEmpty(WebApiVersion))
-                request.Headers[HttpRequestHeader.Accept] = "application/vnd.valnebex.viconmobile-v" + WebApiVersion;
+                request.Accept = "application/vnd.valnebex.viconmobile-v" + WebApiVersion;
             // ContentLength = 0 will close a stream
             if (body == null)
                 request.ContentLength = 0;
@@ -368,6 +371,9 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.HTTP
             // touch the UI must dispatch themselves.
             if (myStateObject.Callback != null)
                 myStateObject.Callback(webResponse, myStateObject.State);
+            // Frees the connection for the next request to the host.
+            if (webResponse != null)
+                webResponse.Close();
         }
 
         /// <summary>

@@ -115,7 +115,7 @@ namespace OnvifCamera
 			catch (Refused r)
 			{
 				status = r.Status;
-				Log(string.Format("refused {0} ({1}): {2}", op, status, r.Message));
+				Log(string.Format("{0}: {1} {2}", op, status, r.Message));
 				body = "<s:Fault><s:Code><s:Value>s:Sender</s:Value><s:Subcode><s:Value>" + r.Subcode + "</s:Value></s:Subcode></s:Code>"
 					+ "<s:Reason><s:Text xml:lang=\"en\">" + SecurityElement(r.Message) + "</s:Text></s:Reason></s:Fault>";
 				if (status == 401)

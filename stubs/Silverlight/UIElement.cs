@@ -82,6 +82,13 @@ namespace System.Windows
 		public event MouseButtonEventHandler MouseRightButtonUp;
 		public event KeyEventHandler KeyDown;
 
+		/// <summary>Host side: a press of the left mouse button on the element.</summary>
+		public void RaiseMouseLeftButtonDown(MouseButtonEventArgs e)
+		{
+			if (MouseLeftButtonDown != null)
+				MouseLeftButtonDown(this, e);
+		}
+
 		protected virtual void OnKeyDown(KeyEventArgs e) { }
 		protected virtual void OnMouseEnter(MouseEventArgs e) { }
 		protected virtual void OnMouseLeave(MouseEventArgs e) { }

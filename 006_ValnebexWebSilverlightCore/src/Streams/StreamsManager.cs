@@ -99,8 +99,8 @@ namespace Valnebex.Web.Silverlight.Core.Streams
         {
             _streamsList = new List<Stream>();
             // Obtained once per manager instance; IncreaseIsoFileQuota and IsoFile both work on
-            // this same store.
-            _isoFile = IsolatedStorageFile.GetUserStoreForApplication();
+            // this same store (the application's user store: per assembly outside Silverlight).
+            _isoFile = IsolatedStorageFile.GetUserStoreForAssembly();
         }
 
         #endregion

@@ -72,10 +72,12 @@ namespace ValnebexWebServer
 			return !string.IsNullOrEmpty(client);
 		}
 
-		/// <summary>The data file's element of a device (any element with that Uri).</summary>
+		/// <summary>The data file's element of a device (any element with that Uri); a PTZ camera's
+		/// uri matches in either form, with $Ptz$ or with $Camera$.</summary>
 		private XElement FindDevice(string uri)
 		{
-			return Data.Descendants().FirstOrDefault(e => (string)e.Attribute("Uri") == uri && e.Attribute("Name") != null);
+			Func<string, string> plain = u => u == null ? null : u.Replace("$Ptz$", "$Camera$");
+			return Data.Descendants().FirstOrDefault(e => plain((string)e.Attribute("Uri")) == plain(uri) && e.Attribute("Name") != null);
 		}
 
 		/// <summary>Applies a playback command of PUT stream/{context} (state=Play with step, speed
@@ -147,7 +149,7 @@ namespace ValnebexWebServer
 				ulong startTime;
 				ulong.TryParse(ctx.Request.QueryString["starttime"], out startTime);
 				stream.Position = startTime > 0 ? DateTime.FromFileTimeUtc((long)startTime * 10000) : DateTime.UtcNow;
-				recording = FindRecording(uri, stream.Position);
+				recording = FindRecording((string)device.Attribute("Uri"), stream.Position);
 			}
 			else
 			{

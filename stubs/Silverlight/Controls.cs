@@ -276,7 +276,19 @@ namespace System.Windows.Controls
 
 	public class HeaderedItemsControl : ItemsControl
 	{
-		public object Header { get; set; }
+		private object m_Header;
+
+		/// <summary>An element given as the header is placed in the tree (the template presents it).</summary>
+		public object Header
+		{
+			get { return m_Header; }
+			set
+			{
+				RemoveVisualChild(m_Header as UIElement);
+				m_Header = value;
+				AddVisualChild(value as UIElement);
+			}
+		}
 	}
 
 	public class TreeView : ItemsControl
@@ -292,13 +304,6 @@ namespace System.Windows.Controls
 		{
 			get { return (bool)GetValue(IsExpandedProperty); }
 			set { SetValue(IsExpandedProperty, value); }
-		}
-
-		/// <summary>Stand-in only: the header element placed in the tree (the template would).</summary>
-		public void SetHeaderElement(UIElement header)
-		{
-			Header = header;
-			AddVisualChild(header);
 		}
 	}
 

@@ -24,13 +24,16 @@ namespace ValnebexWebServer
 		/// <summary>The PTZ commands received: camera context, command number, param1, param2.</summary>
 		public ConcurrentQueue<ulong[]> PtzCommands { get; } = new ConcurrentQueue<ulong[]>();
 
+		/// <summary>Session id -> its last ack: numberofstreams and each stream's context, parsed and pending frames.</summary>
+		public ConcurrentDictionary<string, Dictionary<string, string>> Acks { get; } = new ConcurrentDictionary<string, Dictionary<string, string>>();
+
 		private static readonly string[] s_SiteKinds = { "Kollector", "Transmitter", "Workstation" };
 
 		partial void AddSessionRoutes()
 		{
 			On("POST", "session", Login);
 			On("DELETE", "session", (ctx, m) => Session(ctx, Fields(ctx.Request), id => { Sessions.TryRemove(id, out _); Reply(ctx, 0, "OK", 0, null); }));
-			On("PUT", "session", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0, null)));
+			On("PUT", "session", (ctx, m) => { var fields = Fields(ctx.Request); Session(ctx, fields, id => { Acks[id] = fields; Reply(ctx, 0, "OK", 0, null); }); });
 			On("GET", "sites/playback", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0,
 				new XElement("Data", new XElement("Sites", PlaybackSites().Select(s => new XElement("PlaybackSite", s.Attributes())))))));
 			On("GET", "sites", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0,

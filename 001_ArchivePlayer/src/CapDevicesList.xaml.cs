@@ -53,7 +53,8 @@ namespace ArchivePlayer
         private CvnDatabase                 m_Database;
         /// <summary>
         /// Called once with success when loading ends, even with no archive or no devices. It is
-        /// called with an error only when a failed load finishes by disconnecting from the site.
+        /// called with an error when a failed load finishes by disconnecting from the site, or when
+        /// the connect itself failed.
         /// </summary>
         private ReplyCbk<MqsResult>         m_InitializeReplyCallback;
         private ReplyCbk<MqsResult>         m_TerminateReplyCallback;

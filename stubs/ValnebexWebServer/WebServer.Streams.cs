@@ -167,6 +167,10 @@ namespace ValnebexWebServer
 			Stream output = response.OutputStream;
 			try
 			{
+				// The reply's head goes out at once (a preamble line before the first part), also
+				// for a stream that has no frame yet.
+				output.Write(s_CrLf, 0, s_CrLf.Length);
+				output.Flush();
 				if (playback)
 					SendPlayback(output, stream, device, recording);
 				else

@@ -82,7 +82,7 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         /// </summary>
         public void AddItem(object item)
         {
-            if (item == null || IsItemActive(item))
+            if (item == null || FindTileOf(item) >= 0)
                 return;
 
             int nRect = _tiles[_nCurrentRectangle].Content == null ? _nCurrentRectangle : -1;
@@ -101,9 +101,8 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         {
             if (item == null || nRect < 0 || nRect >= MAX_TILES)
                 return;
-            object current = FindMatchingItem(item);
-            if (current != null)
-                RemoveItem(current);
+            if (FindTileOf(item) >= 0)
+                RemoveItem(item);
 
             VideoMatrixItem tile = _tiles[nRect];
             if (tile.Content != null)
@@ -261,15 +260,26 @@ namespace Valnebex.Web.Silverlight.Core.Controls
                 StreamsManager.Instance.ActivatePlaybackGroup((PlaybackGroup)item);
         }
 
+        /// <summary>
+        /// The tile that holds this very object, or -1.
+        /// </summary>
+        private int FindTileOf(object item)
+        {
+            for (int i = 0; i < MAX_TILES; i++)
+            {
+                if (ReferenceEquals(_tiles[i].Content, item))
+                    return i;
+            }
+            return -1;
+        }
+
         private int FindTile(object stub)
         {
             if (stub == null)
                 return -1;
-            for (int i = 0; i < MAX_TILES; i++)
-            {
-                if (ReferenceEquals(_tiles[i].Content, stub))
-                    return i;
-            }
+            int nRect = FindTileOf(stub);
+            if (nRect >= 0)
+                return nRect;
             for (int i = 0; i < MAX_TILES; i++)
             {
                 if (_tiles[i].Content != null && IsMatching(_tiles[i].Content, stub))

@@ -115,6 +115,7 @@ namespace ValnebexWebSilverlightCore.Tests
                 VideoViews.Press(entranceItem, new StopAllVideosAction { VideoMatrixName = "_videoMatrix" });
                 Assert.False(matrix.IsItemActive(parking));
                 Plugin.Pump(() => plugin.Server.Streams.IsEmpty);
+                VideoSettings.Intance.DisplayStreamStatistics = false;
             }
         }
 

@@ -1,0 +1,92 @@
+using System.Linq;
+using System.Windows;
+using System.Windows.Browser;
+using System.Windows.Controls;
+using Valnebex.Web.Silverlight.Client;
+using Valnebex.Web.Silverlight.Core.Actions;
+using Valnebex.Web.Silverlight.Core.AppModel;
+using Valnebex.Web.Silverlight.Core.Localization;
+using Valnebex.Web.Silverlight.Core.Services;
+using Xunit;
+
+namespace ValnebexWebSilverlightCore.Tests
+{
+	public class SessionTests
+	{
+		[Fact]
+		public void HostStart_ShowsMainPage_AndFitsTheHostElementToTheBrowser()
+		{
+			HtmlPage.Document.DocumentElement.SetProperty("clientWidth", 1280);
+			HtmlPage.Document.DocumentElement.SetProperty("clientHeight", 800);
+			HtmlElement host = HtmlPage.Document.GetElementById("silverlightControlHostObject");
+			if (host == null)
+			{
+				host = HtmlPage.Document.CreateElement("object");
+				host.Id = "silverlightControlHostObject";
+				HtmlPage.Document.Body.AppendChild(host);
+			}
+			host.SetAttribute("width", "640");
+
+			using (var plugin = new Plugin(18100))
+			{
+				Assert.Equal("http://127.0.0.1:18100/", SourceHost.BasicUrl);
+				Assert.IsType<MainPage>(plugin.App.RootVisual);
+				Plugin.Pump(() => host.GetAttribute("width") == "100%", 5);
+				Assert.Equal("100%", host.GetAttribute("height"));
+			}
+		}
+
+		[Fact]
+		public void Login_RightPassword_OpensTheMainViewWithSites_AndLogoutGoesBackToLogin()
+		{
+			using (var plugin = new Plugin(18101))
+			{
+				Plugin.LogIn("admin", "admin");
+				var main = Assert.IsType<MainViewModel>(Plugin.Current);
+				Assert.True(plugin.Server.Sessions.ContainsKey(main.SessionValnebexId));
+				Assert.Equal("admin", main.LoggedInUserName);
+				Plugin.Pump(() => main.LiveRoot[0].LiveTreeSites.Count == 2);
+				Assert.Equal(new[] { "Kollector_1", "Transmitter_1" }, main.LiveRoot[0].LiveTreeSites.Select(s => s.Name));
+
+				Plugin.Trigger(new Button(), "Click", new LogoutAction()).RaiseClick();
+				Plugin.Pump(() => Plugin.Current is LoginViewModel);
+				Assert.True(((LoginViewModel)Plugin.Current).WasAlreadyLoggedIn);
+				Assert.Empty(plugin.Server.Sessions);
+			}
+		}
+
+		[Fact]
+		public void Login_WrongPassword_ShowsTheErrorText()
+		{
+			using (var plugin = new Plugin(18102))
+			{
+				LoginViewModel login = Plugin.LogIn("admin", "wrong");
+				Assert.Same(login, Plugin.Current);
+				Assert.True(login.IsLoginFailed);
+				Assert.Equal(LocalizationManager.Instance.LoadErrorString(4), login.LoginError);
+				Assert.Empty(plugin.Server.Sessions);
+			}
+		}
+
+		[Fact]
+		public void RememberedCredentials_LogInAutomatically_WithTheNewSession()
+		{
+			using (var plugin = new Plugin(18103))
+			{
+				Plugin.LogIn("admin", "admin", remember: true, automatically: true);
+				Plugin.Trigger(new Button(), "Click", new LogoutAction()).RaiseClick();
+				Plugin.Pump(() => Plugin.Current is LoginViewModel);
+
+				// The page is opened again: the login view's Loaded trigger reads the cookies.
+				var login = new LoginViewModel();
+				Valnebex.Web.Silverlight.Core.Data.ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel = login;
+				Plugin.Trigger(new Grid(), "Loaded", new LoadLoginCredentialsAction()).RaiseLoaded();
+				Assert.Equal("admin", login.User);
+				Assert.True(login.RememberCredentials && login.LoginAutomatically);
+				Plugin.Pump(() => Plugin.Current is MainViewModel);
+				string session = ((MainViewModel)Plugin.Current).SessionValnebexId;
+				Assert.True(plugin.Server.Sessions.ContainsKey(session));
+			}
+		}
+	}
+}

@@ -1,4 +1,4 @@
-using QuataTec.DomainModel.LiveTree;
+using Valnebex.Web.Silverlight.Core.DomainModel.LiveTree;
 
 namespace QuataTec
 {

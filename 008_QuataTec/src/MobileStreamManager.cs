@@ -225,9 +225,6 @@ namespace QuataTec
             {
                 sTime = sLine.Replace("Content-Timestamp: ", "");
 
-                sOut = string.Format("MobileStreamManager({0})::ReadFrame: Receieved {1} instead of TimeStamp", _stream_context, sLine);
-                TestConsole.Write(sOut, TestConsole.StringType.eError);
-
                 if (ulong.TryParse(sTime, out iTimeStamp) == false)
                 {
                     sOut = string.Format("MobileStreamManager({0})::ReadFrame: Failed to parse timestamp - {1}", _stream_context, sTime);

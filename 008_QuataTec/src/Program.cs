@@ -12,7 +12,7 @@ namespace QuataTec
         static void Main()
         {
             // Opens a console window next to the forms so console output has somewhere to go.
-            Win32.AllocConsole();
+            try { Win32.AllocConsole(); } catch (EntryPointNotFoundException) { }
             // The console is released when the process exits, whichever form was run.
             AppDomain.CurrentDomain.ProcessExit += new EventHandler(CurrentDomain_ProcessExit);
 
@@ -31,7 +31,7 @@ namespace QuataTec
 
         static void CurrentDomain_ProcessExit(object sender, EventArgs e)
         {
-            Win32.FreeConsole();
+            try { Win32.FreeConsole(); } catch (EntryPointNotFoundException) { }
         }
     }
 }

@@ -135,9 +135,9 @@ namespace QuataTec
         {
           case WebExceptionStatus.ConnectFailure:
           case WebExceptionStatus.Timeout:
-            System.Windows.MessageBox.Show("Can't establish a connection with server!",
-              "ValnebexNet WebServer Test application", System.Windows.MessageBoxButton.OK,
-              System.Windows.MessageBoxImage.Exclamation);
+            MessageBox.Show("Can't establish a connection with server!",
+              "ValnebexNet WebServer Test application", MessageBoxButtons.OK,
+              MessageBoxIcon.Exclamation);
             break;
 
           case WebExceptionStatus.RequestCanceled:
@@ -236,7 +236,7 @@ namespace QuataTec
             if(m_picture != null)
             {
               m_picture.Text = "Camera: " + m_strURI;
-              m_picture.ShowDialog();
+              Application.Run(m_picture);    // not ShowDialog: under Mono a dialog disables the panel too
             }
             else
             {

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
-using QuataTec.DomainModel;
+using Valnebex.Web.Silverlight.Core.DomainModel;
 
 namespace QuataTec
 {

@@ -1,4 +1,4 @@
-using QuataTec.DomainModel;
+using Valnebex.Web.Silverlight.Core.DomainModel;
 
 namespace QuataTec
 {
@@ -21,7 +21,10 @@ namespace QuataTec
         protected override bool FormatParametersInRequest(ref string[] url_params)
         {
             if (url_params == null || url_params.Length == 0)
+            {
                 BadParameterRequestMessage();
+                return false;
+            }
             string[] tempArgs = new string[2];
             if (url_params.Length == 1)
             {

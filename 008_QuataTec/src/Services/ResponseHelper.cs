@@ -3,7 +3,8 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Text;
 using System.Net;
-using QuataTec.Services.ServiceModel;
+using Valnebex.Web.Silverlight.Core.Services;
+using Valnebex.Web.Silverlight.Core.Services.ServiceModel;
 
 namespace QuataTec.Services
 {
@@ -288,6 +289,7 @@ namespace QuataTec.Services
                     TestConsole.Write("GetResponseFromWebResponse: Got - " + streamReader.ReadToEnd(), TestConsole.StringType.eResponse);
 
                     serializer = new XmlSerializer(type);
+                    stream.Position = 2;    // past the CRLF, for ReadToEnd drained the stream
                     response = serializer.Deserialize(stream) as HeaderedResponse;
                 }
 

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using Valnebex.Web.Silverlight.Core.Services.ServiceModel;
 
 namespace QuataTec.Services.ServiceModel
 {

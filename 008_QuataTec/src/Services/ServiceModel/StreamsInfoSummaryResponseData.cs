@@ -1,0 +1,9 @@
+namespace QuataTec.Services.ServiceModel
+{
+    /// <summary>
+    /// The Data element of a StreamsInfoSummaryResponse.
+    /// </summary>
+    public class StreamsInfoSummaryResponseData
+    {
+    }
+}

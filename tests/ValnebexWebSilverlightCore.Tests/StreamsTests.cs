@@ -138,6 +138,49 @@ namespace ValnebexWebSilverlightCore.Tests
         }
 
         [Fact]
+        public void StreamTheServerRefusesLeavesTheCameraConnectedAndInactive()
+        {
+            using (var plugin = new Plugin(18154))
+            {
+                // No session: the stream request is refused.
+                var matrix = VideoViews.MatrixInPage(plugin, 1);
+                var entrance = new LiveSimpleCamera { Name = "Entrance", Uri = "Kollector_1$Camera$1", SiteName = "Kollector_1" };
+                matrix.AddItem(entrance);
+                Plugin.Pump(() => entrance.ConnectionState == ConnectionState.Connected && StreamsManager.Instance.GetVideoStreamSource(entrance) == null);
+                Assert.Null(entrance.ImageSource);
+                Assert.True(plugin.Server.Streams.IsEmpty);
+            }
+        }
+
+        [Fact]
+        public void LiveAudioSamplesGoToTheStreamsMediaSource()
+        {
+            using (var plugin = new Plugin(18153))
+            {
+                VideoViews.OpenSession(plugin);
+                var matrix = VideoViews.MatrixInPage(plugin, 4);
+                var lobby = new LiveMicrophone { Name = "Lobby", Uri = "Kollector_1$Microphone$3", SiteName = "Kollector_1", SampleRate = SampleRate.Rate8000 };
+                matrix.AddItem(lobby);
+                Plugin.Pump(() => lobby.ConnectionState == ConnectionState.Active);
+
+                // The tile's media element opens the microphone's source and asks for samples.
+                System.Windows.Media.MediaStreamSource source = StreamsManager.Instance.GetAudioStreamSource(lobby);
+                source.Open();
+                Plugin.Pump(() => source.OpenedStreams != null);
+                var description = source.OpenedStreams.Single();
+                Assert.Equal(System.Windows.Media.MediaStreamType.Audio, description.Type);
+                // WAVEFORMATEX of 16-bit mono PCM at 8000 Hz.
+                Assert.Equal("01000100401F0000803E0000020010000000", description.MediaAttributes[System.Windows.Media.MediaStreamAttributeKeys.CodecPrivateData]);
+                source.RequestSample(System.Windows.Media.MediaStreamType.Audio);
+                Plugin.Pump(() => source.LastSample != null);
+                // The server's parts are 100 ms of samples: 1600 bytes.
+                Assert.Equal(1600, source.LastSample.Count);
+                matrix.RemoveAllItems();
+                Plugin.Pump(() => plugin.Server.Streams.IsEmpty);
+            }
+        }
+
+        [Fact]
         public void PlaybackFromADateWithSpeedPauseQuickPlaybackAndEndOfFile()
         {
             using (var plugin = new Plugin(18152))

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Threading;
 using Valnebex.Web.Silverlight.Client;
 using Valnebex.Web.Silverlight.Core.AppModel;
@@ -67,16 +68,31 @@ namespace ValnebexWebSilverlightCore.Tests
 			return element;
 		}
 
-		/// <summary>The login view's button: fills in the view model and clicks DoLoginAction's button.</summary>
+		/// <summary>The login view as its template builds it: the user types into the boxes bound to the view
+		/// model and clicks the button whose trigger pushes the boxes' text and runs DoLoginAction.</summary>
 		public static LoginViewModel LogIn(string user, string password, bool remember = false, bool automatically = false)
 		{
 			var login = Current as LoginViewModel ?? new LoginViewModel();
 			ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel = login;
-			login.User = user;
-			login.Password = password;
 			login.RememberCredentials = remember;
 			login.LoginAutomatically = automatically;
-			Trigger(new Button(), "Click", new DoLoginAction()).RaiseClick();
+			var view = new Grid { DataContext = login };
+			var userName = new TextBox { Name = "_userName" };
+			var passwordBox = new PasswordBox { Name = "_password" };
+			var button = new Button();
+			view.Children.Add(userName);
+			view.Children.Add(passwordBox);
+			view.Children.Add(button);
+			userName.SetBinding(TextBox.TextProperty, new Binding("User") { Mode = BindingMode.TwoWay });
+			passwordBox.SetBinding(PasswordBox.PasswordProperty, new Binding("Password") { Mode = BindingMode.TwoWay });
+			var trigger = new EventTrigger { EventName = "Click" };
+			trigger.Actions.Add(new UpdateBindingSourceAction { ElementName = "_userName" });
+			trigger.Actions.Add(new UpdateBindingSourceAction { ElementName = "_password" });
+			trigger.Actions.Add(new DoLoginAction());
+			Interaction.GetTriggers(button).Add(trigger);
+			userName.Text = user;
+			passwordBox.Password = password;
+			button.RaiseClick();
 			Pump(() => !login.TryingLoggin);
 			return login;
 		}

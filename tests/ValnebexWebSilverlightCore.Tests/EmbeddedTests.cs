@@ -43,7 +43,10 @@ namespace ValnebexWebSilverlightCore.Tests
                     { "Password", Convert.ToBase64String(Encoding.UTF8.GetBytes("admin")) },
                     { "LiveDevice0", "Kollector_1;Entrance" },
                     { "LiveDevice1", "Kollector_1;Parking;5" },
-                    { "PlaybackDevice2", "Kollector_1;Parking;" + recorded.ToString("yyyy-MM-dd HH:mm:ss") },
+                    // A device the site does not have: reported, and the entries after it still run.
+                    { "PlaybackDevice2", "Kollector_1;Nowhere;" + recorded.ToString("yyyy-MM-dd HH:mm:ss") },
+                    { "PlaybackSourceDevice3", "Kollector_1;Entrance;" + DateTime.Now.AddMinutes(-5).ToString("yyyy-MM-dd HH:mm:ss") + ";Kollector_1" },
+                    { "PlaybackDevice4", "Kollector_1;Parking;" + recorded.ToString("yyyy-MM-dd HH:mm:ss") },
                     { "Mode", "4" }
                 });
                 var small = Assert.IsType<SmallMainViewModel>(HtmlPage.GetScriptableObject("SmallMainViewModel"));
@@ -53,7 +56,8 @@ namespace ValnebexWebSilverlightCore.Tests
                 var matrix = new VideoMatrix { Name = "_videoMatrix" };
                 matrix.SetBinding(VideoMatrix.SizeProperty, new Binding("VideoSize") { Source = VideoSettings.Intance, Mode = BindingMode.TwoWay });
                 ((System.Windows.Controls.Grid)((FrameworkElement)app.RootVisual).FindName("LayoutRoot")).Children.Add(matrix);
-                Assert.Equal(4, matrix.Size);
+                // Five entries: the size grows from the Mode to the next one that fits them.
+                Assert.Equal(6, matrix.Size);
 
                 // Login, then the live devices by number and the playback device.
                 var entrance = new LiveSimpleCamera { Uri = "Kollector_1$Camera$1" };
@@ -62,6 +66,9 @@ namespace ValnebexWebSilverlightCore.Tests
                     && matrix.FindMatchingItem(parking) is LivePtzCamera ptz && ptz.ImageSource != null
                     && matrix.FindMatchingItem(new PlaybackCamera { Uri = "Kollector_1$Ptz$2" }) != null, 30);
                 Assert.True(server.Sessions.ContainsKey(small.GetValnebexId()));
+                // The source entry's playback goes to a free tile beside the live camera it shows.
+                Plugin.Pump(() => matrix.FindMatchingItem(new PlaybackCamera { Uri = "Kollector_1$Camera$1" }) is PlaybackCamera source && source.ImageSource != null);
+                Assert.NotNull(matrix.FindMatchingItem(entrance));
                 var parkingLive = (LivePtzCamera)matrix.FindMatchingItem(parking);
                 // The third part of LiveDevice1 moved the PTZ camera to its preset.
                 Plugin.Pump(() => server.PtzCommands.Any(c => c[0] == parkingLive.ContextId && c[1] == (ulong)PtzCommandEnum.MoveToPreset && c[2] == 5));

@@ -181,6 +181,39 @@ namespace ValnebexWebSilverlightCore.Tests
         }
 
         [Fact]
+        public void PlaybackWithSoundGoesOnAtAnotherSpeed()
+        {
+            using (var plugin = new Plugin(18155))
+            {
+                VideoViews.OpenSession(plugin);
+                var matrix = VideoViews.MatrixInPage(plugin, 4);
+                var entrance = new LiveSimpleCamera { Name = "Entrance", Uri = "Kollector_1$Camera$1", SiteName = "Kollector_1" };
+                var lobby = new LiveMicrophone { Name = "Lobby", Uri = "Kollector_1$Microphone$3", SiteName = "Kollector_1" };
+
+                // The time selection with a microphone attached plays camera and microphone as a group.
+                DateTime start = DateTime.Now.AddMinutes(-30);
+                var play = Plugin.Trigger(new Button { DataContext = new PlaybackDeviceWaitingForTimeSelection { SourceDevice = entrance, AttachedMicrophone = lobby } }, "Click",
+                    new StartPlaybackAction { VideoMatrixName = "_videoMatrix", StartDate = start.Date, StartTime = start });
+                VideoViews.LayoutRoot(plugin).Children.Add(play);
+                play.RaiseClick();
+                var group = (PlaybackGroup)matrix.SelectedItem;
+                Plugin.Pump(() => group.Camera.ImageSource != null && group.LastFrameTime.HasValue
+                    && plugin.Server.Streams.Values.Count(s => s.IsPlayback) == 2);
+                Assert.NotNull(StreamsManager.Instance.GetAudioStreamSource(group));
+
+                // x5: both streams of the group go on at that speed, and frames keep coming.
+                group.PlaybackSpeed = PlaybackSpeedEnum.Forward5;
+                Plugin.Pump(() => group.PlaybackSpeed == PlaybackSpeedEnum.Forward5);
+                Assert.True(StreamsManager.Instance.RequestChangePlaybackSpeed(group, PlaybackSpeedUtil.PlaybackSpeedEnumToPlayStep(PlaybackSpeedEnum.Forward5), 100));
+                Plugin.Pump(() => plugin.Server.Streams.Values.All(s => s.Rate == 5));
+                DateTime? before = group.LastFrameTime;
+                Plugin.Pump(() => group.LastFrameTime > before.Value.AddSeconds(2));
+                matrix.RemoveAllItems();
+                Plugin.Pump(() => plugin.Server.Streams.IsEmpty);
+            }
+        }
+
+        [Fact]
         public void PlaybackFromADateWithSpeedPauseQuickPlaybackAndEndOfFile()
         {
             using (var plugin = new Plugin(18152))

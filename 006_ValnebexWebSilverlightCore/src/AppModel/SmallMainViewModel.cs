@@ -203,9 +203,8 @@ namespace Valnebex.Web.Silverlight.Core.AppModel
                     if (!DateTime.TryParse(sTime, out initTime))
                         initTime = DateTime.Now;
 
-                    // Rect is not set here, unlike the other device entries.
                     ActivatorsManager.Instance.AddActivator(
-                        new PlaybackStreamActivator {LiveRoot = _liveRoot, Site = sSite, Device = sDevice, InitTime = initTime, UseDifferentAssistant = true, AssistantSite = sSourceSite, PlaybackRoot = _playbackRoot});
+                        new PlaybackStreamActivator {LiveRoot = _liveRoot, Site = sSite, Device = sDevice, Rect = -1, InitTime = initTime, UseDifferentAssistant = true, AssistantSite = sSourceSite, PlaybackRoot = _playbackRoot});
                     nCount++;
                 }
             }

@@ -389,7 +389,7 @@ namespace Valnebex.Web.Silverlight.Core.Streams
                     frame.DiffFromLastTimestamp = CalcActualFramesDiffForPlaybackStream(frame.DiffFromLastTimestamp);
                 if (lDiff != frame.DiffFromLastTimestamp)
                     LogService.LogRepeatedInfo(
-                        $"Diff changed to {frame.DiffFromLastTimestamp} from {lDiff}. Current speed in the object is {((PlaybackDevice) Device).PlaybackSpeed}", GetType());
+                        $"Diff changed to {frame.DiffFromLastTimestamp} from {lDiff}. Current speed in the object is {(Device is PlaybackGroup ? ((PlaybackGroup) Device).PlaybackSpeed : ((PlaybackDevice) Device).PlaybackSpeed)}", GetType());
                 // Updated after the diff is computed and scaled; moving it earlier would make
                 // every diff 0.
                 _lastReceivedTimeStamp = timeStamp;

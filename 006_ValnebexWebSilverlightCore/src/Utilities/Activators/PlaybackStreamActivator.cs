@@ -56,9 +56,11 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.Activators
 
         protected override void OnReplyFindLiveDevice(LiveDevice liveDevice)
         {
-            // On null the error has already been reported and Activated is never raised.
+            // On null the error has already been reported; the activation ends as failed.
             if (liveDevice != null)
                 StartDevice(liveDevice);
+            else
+                RaiseActivated(false);
         }
 
         private void StartDevice(LiveDevice liveDevice)

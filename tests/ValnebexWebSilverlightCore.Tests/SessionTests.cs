@@ -37,6 +37,19 @@ namespace ValnebexWebSilverlightCore.Tests
 		}
 
 		[Fact]
+		public void UnhandledError_IsHandled_AndReportedToThePage()
+		{
+			using (var plugin = new Plugin(18104))
+			{
+				int before = HtmlPage.Window.EvaluatedScripts.Count;
+				Plugin.Dispatcher.BeginInvoke(() => { throw new System.InvalidOperationException("broken \"tile\""); });
+				Plugin.Pump(() => HtmlPage.Window.EvaluatedScripts.Count > before, 5);
+				string script = HtmlPage.Window.EvaluatedScripts.Last();
+				Assert.StartsWith("throw new Error(\"Unhandled Error in Silverlight Application broken 'tile'", script);
+			}
+		}
+
+		[Fact]
 		public void Login_RightPassword_OpensTheMainViewWithSites_AndLogoutGoesBackToLogin()
 		{
 			using (var plugin = new Plugin(18101))

@@ -135,6 +135,11 @@ namespace ValnebexWebSilverlightCore.Tests
 			Plugin.PumpFor(50);
 			Assert.False(settings.MaintainAspectRatio);
 			Assert.True(settings.DisplayStreamStatistics);
+
+			settings.MaintainAspectRatio = true;
+			settings.DisplayStreamStatistics = false;
+			CookiesManager.DeleteCookie(VideoSettings.MaintainAspectRatioCookieName);
+			CookiesManager.DeleteCookie(VideoSettings.DisplayStreamStatisticsCookieName);
 		}
 	}
 }

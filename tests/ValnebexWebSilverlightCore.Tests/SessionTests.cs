@@ -99,6 +99,11 @@ namespace ValnebexWebSilverlightCore.Tests
 				Plugin.Pump(() => Plugin.Current is MainViewModel);
 				string session = ((MainViewModel)Plugin.Current).SessionValnebexId;
 				Assert.True(plugin.Server.Sessions.ContainsKey(session));
+
+				CookiesManager.DeleteCookie(LoginViewModel.UserNameCookieName);
+				CookiesManager.DeleteCookie(LoginViewModel.PasswordCookieName);
+				CookiesManager.DeleteCookie(LoginViewModel.AutoLoginCookieName);
+				Assert.Null(CookiesManager.GetCookie(LoginViewModel.UserNameCookieName));
 			}
 		}
 	}

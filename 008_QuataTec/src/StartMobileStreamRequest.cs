@@ -266,7 +266,7 @@ namespace QuataTec
     }
 
     /// <summary>
-    /// Closing the dialog ends ShowDialog in ThreadProc; the event is only for the headless case.
+    /// Closing the viewer ends its message loop in ThreadProc; the event is only for the headless case.
     /// </summary>
     public override void StopProcess() 
     {

@@ -11,9 +11,6 @@ namespace System.Windows.Controls
 	public class Control : FrameworkElement
 	{
 		public ControlTemplate Template { get; set; }
-		public Brush Background { get; set; }
-		public Brush Foreground { get; set; }
-		public Brush BorderBrush { get; set; }
 
 		public bool ApplyTemplate()
 		{
@@ -133,7 +130,6 @@ namespace System.Windows.Controls
 		}
 
 		public UIElementCollection Children { get; }
-		public Brush Background { get; set; }
 	}
 
 	public class Grid : Panel
@@ -154,63 +150,19 @@ namespace System.Windows.Controls
 
 	public class StackPanel : Panel
 	{
-		public Orientation Orientation { get; set; }
 	}
 
-	public enum Orientation { Vertical, Horizontal }
-
-	public enum GridUnitType { Auto, Pixel, Star }
-
-	public struct GridLength
-	{
-		public GridLength(double pixels) : this(pixels, GridUnitType.Pixel) { }
-		public GridLength(double value, GridUnitType type) { Value = value; GridUnitType = type; }
-		public double Value { get; }
-		public GridUnitType GridUnitType { get; }
-	}
-
+	/// <summary>Star-sized: the rows or columns share the grid evenly.</summary>
 	public sealed class RowDefinition : DependencyObject
 	{
-		public GridLength Height { get; set; } = new GridLength(1, GridUnitType.Star);
 	}
 
 	public sealed class ColumnDefinition : DependencyObject
 	{
-		public GridLength Width { get; set; } = new GridLength(1, GridUnitType.Star);
 	}
 
 	public sealed class RowDefinitionCollection : Collection<RowDefinition> { }
 	public sealed class ColumnDefinitionCollection : Collection<ColumnDefinition> { }
-
-	public sealed class TextBlock : FrameworkElement
-	{
-		public string Text { get; set; }
-	}
-
-	public sealed class Image : FrameworkElement
-	{
-		public ImageSource Source { get; set; }
-	}
-
-	public sealed class ScrollViewer : ContentControl
-	{
-	}
-
-	public sealed class Border : FrameworkElement
-	{
-		private UIElement m_Child;
-
-		public UIElement Child
-		{
-			get { return m_Child; }
-			set
-			{
-				RemoveVisualChild(m_Child);
-				m_Child = value;
-				AddVisualChild(value);
-			}
-		}
-	}
 
 	public class TextBox : Control
 	{
@@ -242,7 +194,6 @@ namespace System.Windows.Controls
 
 	public class HyperlinkButton : Primitives.ButtonBase
 	{
-		public Uri NavigateUri { get; set; }
 	}
 
 	public class CheckBox : Primitives.ToggleButton
@@ -262,7 +213,6 @@ namespace System.Windows.Controls
 		public ItemCollection Items { get; } = new ItemCollection();
 		public DataTemplate ItemTemplate { get; set; }
 		public string DisplayMemberPath { get; set; }
-		public System.Collections.IEnumerable ItemsSource { get; set; }
 
 		protected virtual DependencyObject GetContainerForItemOverride() { return new ContentPresenter(); }
 		protected virtual bool IsItemItsOwnContainerOverride(object item) { return item is UIElement; }
@@ -291,10 +241,6 @@ namespace System.Windows.Controls
 		}
 	}
 
-	public class TreeView : ItemsControl
-	{
-	}
-
 	public class TreeViewItem : HeaderedItemsControl
 	{
 		public static readonly DependencyProperty IsExpandedProperty =
@@ -313,7 +259,6 @@ namespace System.Windows.Controls
 
 	public class ListBoxItem : ContentControl
 	{
-		public bool IsSelected { get; set; }
 	}
 
 	public class ContextMenu : ItemsControl
@@ -362,10 +307,6 @@ namespace System.Windows.Controls
 		{
 			return File.Create(m_Path);
 		}
-	}
-
-	public class DataGrid : Control
-	{
 	}
 
 	public sealed class DataGridCell : ContentControl
@@ -425,9 +366,6 @@ namespace System.Windows.Controls.Primitives
 		public static readonly DependencyProperty ValueProperty =
 			DependencyProperty.Register("Value", typeof(double), typeof(RangeBase), new PropertyMetadata(0.0));
 
-		public double Minimum { get; set; }
-		public double Maximum { get; set; } = 1;
-
 		public double Value
 		{
 			get { return (double)GetValue(ValueProperty); }
@@ -438,6 +376,5 @@ namespace System.Windows.Controls.Primitives
 	public abstract class Selector : ItemsControl
 	{
 		public object SelectedItem { get; set; }
-		public int SelectedIndex { get; set; } = -1;
 	}
 }

@@ -52,7 +52,6 @@ namespace System.Windows
 
 		public bool IsEnabled { get; set; } = true;
 		public Visibility Visibility { get; set; }
-		public double Opacity { get; set; } = 1;
 		public Transform RenderTransform { get; set; }
 		public bool IsMouseCaptured { get; private set; }
 
@@ -131,8 +130,6 @@ namespace System.Windows
 		public double Height { get; set; } = double.NaN;
 		public double MinWidth { get; set; }
 		public double MinHeight { get; set; }
-		public double MaxWidth { get; set; } = double.PositiveInfinity;
-		public double MaxHeight { get; set; } = double.PositiveInfinity;
 		public Thickness Margin { get; set; }
 		public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Stretch;
 		public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Stretch;

@@ -93,6 +93,20 @@ namespace ValnebexWebSilverlightCore.Tests
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         [Fact]
+        public void TheRootViewShowsTheCurrentViewModel()
+        {
+            var model = Valnebex.Web.Silverlight.Core.Data.ApplicationDataManager.Instance.ApplicationModel;
+            model.CurrentMasterViewModel = new LoginViewModel();
+            var root = new Valnebex.Web.Silverlight.Core.Views.RootView();
+            var content = (System.Windows.Controls.ContentControl)root.Content;
+            Assert.Same(model.CurrentMasterViewModel, content.Content);
+
+            var next = new LoginViewModel();
+            model.CurrentMasterViewModel = next;
+            Assert.Same(next, content.Content);
+        }
+
+        [Fact]
         public void EveryKeyNameAndStateTheCodeLooksUpIsThere()
         {
             XDocument templates = Load("Views/Templates.xaml");

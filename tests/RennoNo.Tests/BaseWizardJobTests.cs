@@ -25,6 +25,12 @@ namespace RennoNo.Tests
             File.WriteAllText(WizardSession.IniPath, text);
         }
 
+        private static void DeleteIni()
+        {
+            if (File.Exists(WizardSession.IniPath))
+                File.Delete(WizardSession.IniPath);
+        }
+
         private static string TempFile(string extension, string content)
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
@@ -65,7 +71,7 @@ namespace RennoNo.Tests
 
         private static void ProtocolAndSelfSigned_ShowAndEnableControls_BrowseFillsThePathInInstall()
         {
-            File.Delete(WizardSession.IniPath);
+            DeleteIni();
             string key = TempFile(".key", "key");
 
             WizardSession session = WizardSession.Run(null, s =>
@@ -106,7 +112,7 @@ namespace RennoNo.Tests
 
         private static void PortOutsideTheRange_IsRefusedWithTheErrorMarkInInstall()
         {
-            File.Delete(WizardSession.IniPath);
+            DeleteIni();
 
             WizardSession.Run(null, s =>
             {
@@ -132,7 +138,7 @@ namespace RennoNo.Tests
 
         private static void SaveAndExit_RefusesABusyPort_ThenWritesRunsReportsAndClosesInInstall()
         {
-            File.Delete(WizardSession.IniPath);
+            DeleteIni();
             TcpListener busy = new TcpListener(IPAddress.Loopback, 0);
             busy.Start();
             int busyPort = ((IPEndPoint)busy.LocalEndpoint).Port;
@@ -191,7 +197,7 @@ namespace RennoNo.Tests
 
         private static void AbortDuringARun_ThenCancelWarnsNothingWasCompletedInInstall()
         {
-            File.Delete(WizardSession.IniPath);
+            DeleteIni();
 
             WizardSession session = WizardSession.Run(null, async s =>
             {
@@ -244,7 +250,7 @@ namespace RennoNo.Tests
         [Fact]
         public void SilentRun_ExitCodeIniAndOutFile()
         {
-            File.Delete(WizardSession.IniPath);
+            DeleteIni();
             int port = WizardSession.FreePort();
             string good = TempFile(".ini", "[setup]\nws_protocol=0\nws_http_port=" + port + "\n[load_balancer]\nws_run_load_balancer=1\n");
             string outFile = TempFile(".log", "");
@@ -279,7 +285,7 @@ namespace RennoNo.Tests
             Assert.Equal(1, RunSilent(noCert, outFile));
             Assert.Contains("A valid SSL certificate file must be specified in order to use HTTPS protocol!", File.ReadAllText(outFile));
 
-            File.Delete(WizardSession.IniPath);
+            DeleteIni();
             Assert.Equal(1, RunSilent("default", outFile));
             Assert.False(File.Exists(WizardSession.IniPath));
         }

@@ -9,8 +9,8 @@ namespace WizardUtilities
     public static class MessageBoxAutoClose
     {
         /// <summary>
-        /// Shows the message until a button is pressed or the time is over; then it returns
-        /// DialogResult.None.
+        /// Shows the message until a button is pressed or the time is over; a box closed by the
+        /// time returns DialogResult.Cancel.
         /// </summary>
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, TimeSpan tsTimeout)
         {
@@ -68,7 +68,6 @@ namespace WizardUtilities
                 timer.Tick += delegate
                 {
                     timer.Stop();
-                    form.DialogResult = DialogResult.None;
                     form.Close();
                 };
                 form.Shown += delegate { timer.Start(); };

@@ -220,6 +220,7 @@ namespace RennoNo.Tests
 
                 Assert.Equal(Color.Red, s.Get<Control>("progressBarConfiguration").ForeColor);
                 Assert.Contains("Configuration aborted at ", output.Text);
+                Assert.DoesNotContain("ws_worker_servers_ssl", output.Text);
                 s.Click("buttonExit");
             }, DialogResult.Yes, DialogResult.Yes, DialogResult.OK);
 

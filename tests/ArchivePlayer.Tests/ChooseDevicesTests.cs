@@ -41,6 +41,49 @@ namespace ArchivePlayer.Tests
         }
 
         [Fact]
+        public void ADeviceTheArchiveDoesNotHoldIsRefusedAndLeavesNoWindow()
+        {
+            using (Archive a = Archive.Open())
+            {
+                CapDeviceInfo door = a.Device("Door camera");
+                CapDeviceInfo unknown = new CapDeviceInfo
+                {
+                    DeviceAddress = new DeviceIdentity(new MqsDeviceAddress(9, MqsDeviceType.MqsDeviceCamera,
+                        door.DeviceAddress.deviceAddress.siteType, door.DeviceAddress.deviceAddress.siteID), "Lost camera"),
+                    SiteAddress = door.SiteAddress
+                };
+
+                // CapDevicesList unchecks the box again on this result.
+                Assert.Equal(MqsResult.MQS_RESULT_FAILURE, a.Controller.AddPlaybackDevice(unknown, a.SiteIp, a.SiteType, a.SiteId, a.DbInfo));
+                Assert.Empty(a.Windows);
+                a.Add("Door camera");
+                Assert.Equal(0, a.Windows.Single().Rectangle);
+            }
+        }
+
+        [Fact]
+        public void TerminatingDeactivatesEverythingThenCallsBackAndRefusesMore()
+        {
+            using (Archive a = Archive.Open())
+            {
+                a.Add("Door camera");
+                a.Add("Door microphone");
+                a.Controller.RequestPlay(1, 100);
+                a.Idle();
+
+                // As CapMain's close does: a reply will come once the bookmark sets and the playbacks are deactivated.
+                MqsResult? result = null;
+                Assert.Equal(MqsResult.E_NoError, a.Area.RequestTerminate(r => result = r));
+                Assert.Empty(a.Windows);
+                Archive.Pump(() => result != null);
+                Assert.Equal(MqsResult.E_NoError, result);
+                Assert.Null(a.Group);
+                Assert.Equal(MqsResult.MQS_RESULT_ALREADY_TERMINATING, a.Controller.AddPlaybackDevice(a.Device("Gate camera"), a.SiteIp, a.SiteType, a.SiteId, a.DbInfo));
+                Assert.Equal(MqsResult.MQS_RESULT_TERMINATION_IN_PROGRESS, a.Area.RequestTerminate(r => { }));
+            }
+        }
+
+        [Fact]
         public void AutomaticStartPicksTheLayoutForTheCameras()
         {
             using (Archive a = Archive.Open())

@@ -190,7 +190,7 @@ namespace ArchivePlayer.Tests
             if (Area != null)
             {
                 bool bDone = false;
-                if (Area.RequestTerminate(r => bDone = true) == MqsResult.MQS_RESULT_OK)
+                if (!(bool)Field(Area, "m_bTerminating") && Area.RequestTerminate(r => bDone = true) == MqsResult.MQS_RESULT_OK)
                     Pump(() => bDone);
                 Form.Dispose();
             }

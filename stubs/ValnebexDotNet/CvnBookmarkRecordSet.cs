@@ -74,8 +74,8 @@ namespace ValnebexDotNet
 					return;
 				}
 				m_aBookmarks = device.Bookmarks.Where(b => b.Value.Contains(m_sFilterText)).ToArray();
-				callback(this, MqsResult.Success);
 				SetPosition(m_InitTime, context);
+				callback(this, MqsResult.Success);
 			});
 			return true;
 		}

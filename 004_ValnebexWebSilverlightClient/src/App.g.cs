@@ -1,5 +1,5 @@
-// The code that Silverlight's XAML build generates for App.xaml (obj/App.g.cs). App.xaml declares no
-// resources, so there is nothing to load.
+// The code that Silverlight's XAML build generates for App.xaml (obj/App.g.cs). Its merged dictionary
+// (006's Views/Templates.xaml) is XAML that only the plug-in loads, so there is nothing to load here.
 namespace Valnebex.Web.Silverlight.Client
 {
     public partial class App : System.Windows.Application

@@ -296,9 +296,13 @@ namespace ValnebexWebServer
 			output.Flush();
 		}
 
+		/// <summary>Mono's GDI+ (libgdiplus) draws text on one thread at a time: concurrent DrawString calls crash the process.</summary>
+		private static readonly object m_DrawingLock = new object();
+
 		/// <summary>A 160x120 JPEG with the camera's name and the frame's time.</summary>
 		private static byte[] DrawFrame(string cameraName, DateTime time)
 		{
+			lock (m_DrawingLock)
 			using (var bitmap = new Bitmap(160, 120))
 			using (var graphics = Graphics.FromImage(bitmap))
 			using (var font = new Font(FontFamily.GenericSansSerif, 9))

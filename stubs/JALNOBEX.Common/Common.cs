@@ -54,6 +54,12 @@ namespace JALNOBEX.Common
         /// <summary>Every loaded type that can be assigned to T, T itself and abstract types included.</summary>
         public static IEnumerable<Type> GetAssignableTypes<T>()
         {
+            return GetAssignableTypes(typeof(T));
+        }
+
+        /// <summary>Every loaded type that can be assigned to baseType, baseType itself and abstract types included.</summary>
+        public static IEnumerable<Type> GetAssignableTypes(Type baseType)
+        {
             List<Type> result = new List<Type>();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
@@ -66,7 +72,7 @@ namespace JALNOBEX.Common
                 {
                     types = e.Types.Where(t => t != null).ToArray();
                 }
-                result.AddRange(types.Where(t => typeof(T).IsAssignableFrom(t)));
+                result.AddRange(types.Where(t => baseType.IsAssignableFrom(t)));
             }
             return result;
         }

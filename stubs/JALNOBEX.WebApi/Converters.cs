@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
+using JALNOBEX.Common;
 using JALNOBEX.Common.Converters.Json;
 using JALNOBEX.WebApi.Attributes;
 using Newtonsoft.Json;
@@ -172,21 +173,7 @@ namespace JALNOBEX.WebApi.Converters
 
         private static Type[] FindSubTypes(Type baseType)
         {
-            List<Type> result = new List<Type>();
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types.Where(t => t != null).ToArray();
-                }
-                result.AddRange(types.Where(t => t != baseType && !t.IsAbstract && baseType.IsAssignableFrom(t)));
-            }
-            return result.ToArray();
+            return AssemblyLoader.GetAssignableTypes(baseType).Where(t => t != baseType && !t.IsAbstract).ToArray();
         }
 
         private static void WriteValue(JsonWriter writer, object value, JsonSerializer serializer)

@@ -13,11 +13,10 @@ namespace Gajatko.IniFiles
         }
 
         /// <summary>
-        /// The value of the key, or null when it isn't there; setting adds or replaces it.
+        /// Adds the key with this value, or replaces its value.
         /// </summary>
         public string this[string key]
         {
-            get { return m_keys[key]; }
             set { m_keys[key] = value; }
         }
 

@@ -61,9 +61,7 @@ namespace ValnebexDotNet
 			XElement database = data.FindDatabase(dbInfo.name);
 			if (database == null)
 				return null;
-			XElement element = database.Elements("transmitter")
-				.Where(t => RecorderData.IsSite(t, device.siteType, device.siteID)).Elements("device")
-				.FirstOrDefault(d => (uint)d.Attribute("id") == device.deviceID && RecorderData.DeviceType(d) == device.deviceType);
+			XElement element = RecorderData.FindDevice(database, device);
 			return element == null ? null : new ArchiveDevice(element);
 		}
 

@@ -2,7 +2,6 @@
 // 001_ArchivePlayer uses it: activate a database of the data file, list its transmitters and their devices.
 // The database's assistant (the site that serves its playbacks and settings) is the own site.
 using System;
-using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Xml.Linq;
@@ -85,9 +84,7 @@ namespace ValnebexDotNet
 			XElement database = m_Database;
 			if (database == null)
 				return false;
-			ReplyPoster.Post(ReplyPoster.Capture(m_bOnCallerContext), () => callback(MqsResult.Success,
-				database.Elements("transmitter").Select(t => new SiteIdentity(
-					RecorderData.SiteType(t), RecorderData.SiteID(t), (string)t.Attribute("name"))).ToArray()));
+			ReplyPoster.Post(ReplyPoster.Capture(m_bOnCallerContext), () => callback(MqsResult.Success, RecorderData.Transmitters(database)));
 			return true;
 		}
 
@@ -99,13 +96,8 @@ namespace ValnebexDotNet
 				return false;
 			ReplyPoster.Post(ReplyPoster.Capture(m_bOnCallerContext), () =>
 			{
-				XElement tx = database.Elements("transmitter").FirstOrDefault(t => RecorderData.IsSite(t, txType, txID));
-				if (tx == null)
-					callback(MqsResult.Failure, nContext, null);
-				else
-					callback(MqsResult.Success, nContext, tx.Elements("device").Select(d => new DeviceIdentity(
-						new MqsDeviceAddress((uint)d.Attribute("id"), RecorderData.DeviceType(d), txType, txID),
-						(string)d.Attribute("name"))).ToArray());
+				DeviceIdentity[] devices = RecorderData.Devices(database, txType, txID);
+				callback(devices == null ? MqsResult.Failure : MqsResult.Success, nContext, devices);
 			});
 			return true;
 		}

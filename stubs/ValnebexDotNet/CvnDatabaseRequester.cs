@@ -1,7 +1,6 @@
 // Stand-in for the recorder SDK's database requester with a Task API (ValnebexDotNet): a database of the
 // data file, its transmitters and their devices.
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 
@@ -37,9 +36,7 @@ namespace ValnebexDotNet
 			{
 				if (m_Database == null)
 					return new DataReply<SiteIdentity[]>(MqsResult.Failure, null);
-				SiteIdentity[] txs = m_Database.Elements("transmitter").Select(t => new SiteIdentity(
-					RecorderData.SiteType(t), RecorderData.SiteID(t), (string)t.Attribute("name"))).ToArray();
-				return new DataReply<SiteIdentity[]>(MqsResult.Success, txs);
+				return new DataReply<SiteIdentity[]>(MqsResult.Success, RecorderData.Transmitters(m_Database));
 			});
 		}
 
@@ -48,14 +45,8 @@ namespace ValnebexDotNet
 		{
 			return Task.Run(() =>
 			{
-				XElement tx = m_Database == null ? null : m_Database.Elements("transmitter")
-					.FirstOrDefault(t => RecorderData.IsSite(t, transmitter.siteType, transmitter.siteID));
-				if (tx == null)
-					return new DataReply<DeviceIdentity[]>(MqsResult.Failure, null);
-				DeviceIdentity[] devices = tx.Elements("device").Select(d => new DeviceIdentity(
-					new MqsDeviceAddress((uint)d.Attribute("id"), RecorderData.DeviceType(d), transmitter.siteType, transmitter.siteID),
-					(string)d.Attribute("name"))).ToArray();
-				return new DataReply<DeviceIdentity[]>(MqsResult.Success, devices);
+				DeviceIdentity[] devices = m_Database == null ? null : RecorderData.Devices(m_Database, transmitter.siteType, transmitter.siteID);
+				return new DataReply<DeviceIdentity[]>(devices == null ? MqsResult.Failure : MqsResult.Success, devices);
 			});
 		}
 

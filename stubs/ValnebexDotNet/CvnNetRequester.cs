@@ -21,11 +21,10 @@ namespace ValnebexDotNet
 				RecorderData data = m_Recorder.Data;
 				if (data == null)
 					return new DataReply<MqsAuthorizationInfo>(MqsResult.Failure, null);
-				XElement u = data.FindUser(user);
-				if (u == null)
-					return new DataReply<MqsAuthorizationInfo>(MqsResult.UnknownUser, null);
-				if (((string)u.Attribute("password") ?? "") != (password ?? ""))
-					return new DataReply<MqsAuthorizationInfo>(MqsResult.InvalidPassword, null);
+				XElement u;
+				MqsResult result = data.CheckLogin(user, password, out u);
+				if (result != MqsResult.Success)
+					return new DataReply<MqsAuthorizationInfo>(result, null);
 				m_Recorder.UserName = user;
 				return new DataReply<MqsAuthorizationInfo>(MqsResult.Success, new MqsAuthorizationInfo(user));
 			});

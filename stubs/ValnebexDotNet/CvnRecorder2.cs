@@ -47,16 +47,11 @@ namespace ValnebexDotNet
 			SynchronizationContext context = ReplyPoster.Capture(m_bOnCallerContext);
 			ReplyPoster.Post(context, () =>
 			{
-				XElement user = data.FindUser(sUserName);
-				if (user == null)
-					callback(new DataReply<MqsAuthorizationInfo>(MqsResult.UnknownUser, null));
-				else if (((string)user.Attribute("password") ?? "") != (sPassword ?? ""))
-					callback(new DataReply<MqsAuthorizationInfo>(MqsResult.InvalidPassword, null));
-				else
-				{
+				XElement user;
+				MqsResult eResult = data.CheckLogin(sUserName, sPassword, out user);
+				if (eResult == MqsResult.Success)
 					User = user;
-					callback(new DataReply<MqsAuthorizationInfo>(MqsResult.Success, new MqsAuthorizationInfo(sUserName)));
-				}
+				callback(new DataReply<MqsAuthorizationInfo>(eResult, eResult == MqsResult.Success ? new MqsAuthorizationInfo(sUserName) : null));
 			});
 			return true;
 		}

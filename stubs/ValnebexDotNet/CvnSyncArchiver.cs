@@ -65,12 +65,10 @@ namespace ValnebexDotNet
 			foreach (DBDeviceDescriptor dd in m_Devices)
 			{
 				XElement db = data.FindDatabase(dd.Database.dbInformation.name);
-				XElement tx = db == null ? null : db.Elements("transmitter")
-					.FirstOrDefault(t => RecorderData.IsSite(t, dd.Device.siteType, dd.Device.siteID));
-				XElement dev = tx == null ? null : tx.Elements("device").FirstOrDefault(d => (uint)d.Attribute("id") == dd.Device.deviceID);
+				XElement dev = db == null ? null : RecorderData.FindDevice(db, dd.Device);
 				if (dev == null)
 					continue;
-				list.Add(new ArchivedDevice { SiteName = (string)tx.Attribute("name"), DeviceName = (string)dev.Attribute("name"),
+				list.Add(new ArchivedDevice { SiteName = (string)dev.Parent.Attribute("name"), DeviceName = (string)dev.Attribute("name"),
 					Device = dev, Bytes = RecorderData.RecordedBytes(dev, start, end) });
 			}
 			return list;

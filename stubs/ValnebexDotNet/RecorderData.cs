@@ -20,7 +20,6 @@
 //   framesPerSecond, range flags, <frame> and <bookmark> elements (ArchiveDevice).
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -100,9 +99,13 @@ namespace ValnebexDotNet
 			return Path.Combine(Path.GetDirectoryName(FilePath), folder);
 		}
 
-		public XElement FindUser(string name)
+		/// <summary>Success with the user's element for a known user and the right password, else UnknownUser or InvalidPassword.</summary>
+		public MqsResult CheckLogin(string name, string password, out XElement user)
 		{
-			return Root.Elements("users").Elements("user").FirstOrDefault(u => (string)u.Attribute("name") == name);
+			user = Root.Elements("users").Elements("user").FirstOrDefault(u => (string)u.Attribute("name") == name);
+			if (user == null)
+				return MqsResult.UnknownUser;
+			return ((string)user.Attribute("password") ?? "") == (password ?? "") ? MqsResult.Success : MqsResult.InvalidPassword;
 		}
 
 		public IEnumerable<XElement> Drives
@@ -115,6 +118,33 @@ namespace ValnebexDotNet
 			return Site.Elements("databases").Elements("database").FirstOrDefault(d => (string)d.Attribute("name") == name);
 		}
 
+		public static XElement FindTransmitter(XElement database, MqsSiteType type, MqsSiteID id)
+		{
+			return database.Elements("transmitter").FirstOrDefault(t => IsSite(t, type, id));
+		}
+
+		/// <summary>The transmitters of a database.</summary>
+		public static SiteIdentity[] Transmitters(XElement database)
+		{
+			return database.Elements("transmitter").Select(t => new SiteIdentity(SiteType(t), SiteID(t), (string)t.Attribute("name"))).ToArray();
+		}
+
+		/// <summary>The devices of a transmitter of a database; null when the database has no such transmitter.</summary>
+		public static DeviceIdentity[] Devices(XElement database, MqsSiteType txType, MqsSiteID txID)
+		{
+			XElement tx = FindTransmitter(database, txType, txID);
+			return tx == null ? null : tx.Elements("device").Select(d => new DeviceIdentity(
+				new MqsDeviceAddress((uint)d.Attribute("id"), DeviceType(d), txType, txID), (string)d.Attribute("name"))).ToArray();
+		}
+
+		/// <summary>The element of a device of a database, or null.</summary>
+		public static XElement FindDevice(XElement database, MqsDeviceAddress device)
+		{
+			XElement tx = FindTransmitter(database, device.siteType, device.siteID);
+			return tx == null ? null : tx.Elements("device")
+				.FirstOrDefault(d => (uint)d.Attribute("id") == device.deviceID && DeviceType(d) == device.deviceType);
+		}
+
 		/// <summary>The recorded bytes of a device within [start, end]: its recorded time in the window times its rate.</summary>
 		public static long RecordedBytes(XElement device, DateTime start, DateTime end)
 		{
@@ -122,8 +152,8 @@ namespace ValnebexDotNet
 			double seconds = 0;
 			foreach (XElement r in device.Elements("recorded"))
 			{
-				DateTime from = DateTime.Parse((string)r.Attribute("from"), CultureInfo.InvariantCulture);
-				DateTime to = DateTime.Parse((string)r.Attribute("to"), CultureInfo.InvariantCulture);
+				DateTime from = ArchiveDevice.Time(r, "from");
+				DateTime to = ArchiveDevice.Time(r, "to");
 				DateTime a = from > start ? from : start;
 				DateTime b = to < end ? to : end;
 				if (b > a)

@@ -64,10 +64,6 @@ namespace JALNOBEX.AppServer.Types.Streams
             get; set;
         }
 
-        /// <summary>
-        /// Declared float here, while Stream.Create reads Quality as an int, so fractional values
-        /// are lost on that path.
-        /// </summary>
         [HelpInfo("Encoding quality.")]
         [DataMember]
         public float Quality

@@ -56,6 +56,6 @@ namespace JALNOBEX.Tokens
     public static class Token
     {
         /// <summary>How long a token (and so a session) stays valid.</summary>
-        public static TimeSpan Timeout { get; set; } = TimeSpan.FromMinutes(30);
+        public static TimeSpan Timeout { get; } = TimeSpan.FromMinutes(30);
     }
 }

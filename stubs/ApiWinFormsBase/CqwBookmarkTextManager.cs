@@ -13,7 +13,7 @@ namespace ApiWinFormsBase
 	public class CqwBookmarkTextManager
 	{
 		/// <summary>The largest layout of the players (4 x 4 rectangles).</summary>
-		public const int MaxRectangles = 16;
+		private const int MaxRectangles = 16;
 
 		public delegate void RequestClearRectTextEventHandlder(int iRect, IntPtr pContext);
 

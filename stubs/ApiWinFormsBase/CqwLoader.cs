@@ -8,22 +8,15 @@ namespace ApiWinFormsBase
 	{
 		private static CqwLoader s_Instance;
 		private static int s_nUsers;
-		private readonly string m_sApplicationName;
 
-		private CqwLoader(string sApplicationName)
+		private CqwLoader()
 		{
-			m_sApplicationName = sApplicationName;
-		}
-
-		public string ApplicationName
-		{
-			get { return m_sApplicationName; }
 		}
 
 		public static CqwLoader GetInstance(string sApplicationName)
 		{
 			if (s_Instance == null)
-				s_Instance = new CqwLoader(sApplicationName);
+				s_Instance = new CqwLoader();
 			s_nUsers++;
 			return s_Instance;
 		}

@@ -23,9 +23,8 @@ namespace ValnebexDotNet
 		public ArchiveDevice.Position Position;
 		public IntPtr Window;
 		public MqsWinRect Rect;
-		/// <summary>The digital zoom in percent (100 to 800) and the point it zooms at.</summary>
+		/// <summary>The digital zoom in percent (100 to 800).</summary>
 		public int Zoom = 100;
-		public Point ZoomPoint;
 
 		public MqsFrameDetails CurrentFrameDetails { get; private set; }
 		public MqsDBPosition CurrentDBPosition { get; private set; }

@@ -5,7 +5,6 @@
 // speed a tick is one frame's time, at 0 (fastest) 10 ms.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using System.Net;
 using System.Threading;
@@ -450,7 +449,7 @@ namespace ValnebexDotNet
 			}
 		}
 
-		/// <summary>Zooms the playback's picture by nStep percent (between 100 and 800) at the point (x, y).</summary>
+		/// <summary>Zooms the playback's picture by nStep percent (between 100 and 800).</summary>
 		public void AskZoomDigitallyPlayback(uint nID, int x, int y, int nStep)
 		{
 			ArchivePlayback playback;
@@ -460,7 +459,6 @@ namespace ValnebexDotNet
 				if (playback == null)
 					return;
 				playback.Zoom = Math.Max(100, Math.Min(800, playback.Zoom + nStep));
-				playback.ZoomPoint = new Point(x, y);
 			}
 			Post(playback.Draw);
 		}

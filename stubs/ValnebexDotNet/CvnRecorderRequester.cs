@@ -16,11 +16,10 @@ namespace ValnebexDotNet
 		public event PingEventHandler PingEvent;
 		public event UserNotifyEventHandler UserNotifyEvent;
 
-		public static int PingInterval = 5000;
+		const int PingInterval = 5000;
 
 		internal RecorderData Data { get; private set; }
 		internal string UserName { get; set; }
-		public uint LastPong { get; private set; }
 
 		Timer m_PingTimer;
 		uint m_PingValue;
@@ -49,10 +48,9 @@ namespace ValnebexDotNet
 				handler(m_SessionID, ++m_PingValue);
 		}
 
+		/// <summary>The stand-in's session doesn't time out, so a pong changes nothing.</summary>
 		public void DoPong(IntPtr sessionID, UInt32 pingValue)
 		{
-			if (sessionID == m_SessionID)
-				LastPong = pingValue;
 		}
 
 		public MqsNucleusInfo GetNucleusInfo()

@@ -15,7 +15,6 @@ namespace ValnebexDotNet
 
 		private readonly CvnRecorder2 m_Recorder;
 		private readonly bool m_bOnCallerContext;
-		private readonly MqsStatusEventFlags m_eStatusEvents;
 		private MqsSiteType m_SiteType;
 		private MqsSiteID m_SiteID;
 		private IPAddress m_SiteIP;
@@ -24,7 +23,6 @@ namespace ValnebexDotNet
 		public CvnSettings(CvnRecorder2 recorder, MqsStatusEventFlags eStatusEvents, bool bOnCallerContext)
 		{
 			m_Recorder = recorder;
-			m_eStatusEvents = eStatusEvents;
 			m_bOnCallerContext = bOnCallerContext;
 		}
 

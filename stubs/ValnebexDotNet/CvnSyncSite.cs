@@ -35,7 +35,7 @@ namespace ValnebexDotNet
 				(MqsDriveType)Enum.Parse(typeof(MqsDriveType), (string)d.Attribute("type")),
 				(string)d.Attribute("path"), (string)d.Attribute("label") ?? "",
 				(ulong?)d.Attribute("freeBytes") ?? 0)).ToArray();
-			return new ContextDataReply<MqsDriveInformation[], UInt32>(MqsResult.Success, drives, (uint)drives.Length);
+			return new ContextDataReply<MqsDriveInformation[], UInt32>(MqsResult.Success, drives);
 		}
 
 		public void Disconnect()

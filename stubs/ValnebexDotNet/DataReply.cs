@@ -15,11 +15,8 @@ namespace ValnebexDotNet
 
 	public class ContextDataReply<T, C> : DataReply<T>
 	{
-		public C Context { get; private set; }
-
-		public ContextDataReply(MqsResult result, T data, C context) : base(result, data)
+		public ContextDataReply(MqsResult result, T data) : base(result, data)
 		{
-			Context = context;
 		}
 	}
 }

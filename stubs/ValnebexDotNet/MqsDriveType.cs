@@ -3,7 +3,6 @@ namespace ValnebexDotNet
 {
 	public enum MqsDriveType
 	{
-		MQS_DT_UNKNOWN,
 		MQS_DT_FIXED,
 		MQS_DT_REMOVABLE,
 		MQS_DT_COMPACTFLASH,

@@ -13,10 +13,6 @@ namespace Valnebex.Web.Silverlight.Core.Streams
 
         void OnEventEndOfStream(ulong nContextId);
         void OnEventEndOfFile(ulong nContextId);
-        void OnEventNoPlaybackRecord(ulong nContextId);
-        void OnEventUnsupportedResolution(ulong nContextId);
         void OnEventUnsupportedFormat(ulong nContextId);
-        void OnEventUnauthorizedAction(ulong nContextId);
-        void OnEventEndOfPlaybackChunk(ulong nContextId);
     }
 }

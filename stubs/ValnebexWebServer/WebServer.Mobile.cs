@@ -23,12 +23,11 @@ namespace ValnebexWebServer
 			On("GET", "login", MobileLogin);
 			On("GET", "logout", (ctx, m) => { if (MobileSession(ctx) is string id) { Sessions.TryRemove(id, out _); Reply(ctx, 0, "OK", 0, null); } });
 			On("GET", "ack", (ctx, m) => { if (MobileSession(ctx) != null) Reply(ctx, 0, "OK", 0, null); });
-			On("GET", "list-sites", (ctx, m) => MobileList(ctx, new XElement("Sites", LiveSites().Select(s => new XElement(s.Name, s.Attribute("Name"), s.Attribute("Uri"))))));
+			On("GET", "list-sites", (ctx, m) => MobileList(ctx, SitesList()));
 			On("GET", "list-devices", (ctx, m) => MobileList(ctx, Devices(SiteDevicesOf(ctx.Request.QueryString["siteuri"]))));
-			On("GET", "list-groups", (ctx, m) => MobileList(ctx, new XElement("ClusterCollection", GroupsRoot()?.Attribute("Name"),
-				new XElement("Groups", Groups().Select(g => new XElement("Group", g.Attribute("Name"), g.Attribute("Uri")))))));
+			On("GET", "list-groups", (ctx, m) => MobileList(ctx, GroupsList()));
 			On("GET", "list-group-devices", (ctx, m) => MobileList(ctx, Devices(GroupDevicesOf(ctx.Request.QueryString["groupuri"]))));
-			On("GET", "list-playback-sites", (ctx, m) => MobileList(ctx, new XElement("Sites", PlaybackSites().Select(s => new XElement("PlaybackSite", s.Attributes())))));
+			On("GET", "list-playback-sites", (ctx, m) => MobileList(ctx, PlaybackSitesList()));
 			On("GET", "list-macros", ListMacros);
 			On("GET", "start-macro", (ctx, m) => RunMacros(ctx, true));
 			On("GET", "stop-macro", (ctx, m) => RunMacros(ctx, false));

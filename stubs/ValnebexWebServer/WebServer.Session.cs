@@ -34,14 +34,10 @@ namespace ValnebexWebServer
 			On("POST", "session", Login);
 			On("DELETE", "session", (ctx, m) => Session(ctx, Fields(ctx.Request), id => { Sessions.TryRemove(id, out _); Reply(ctx, 0, "OK", 0, null); }));
 			On("PUT", "session", (ctx, m) => { var fields = Fields(ctx.Request); Session(ctx, fields, id => { Acks[id] = fields; Reply(ctx, 0, "OK", 0, null); }); });
-			On("GET", "sites/playback", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0,
-				new XElement("Data", new XElement("Sites", PlaybackSites().Select(s => new XElement("PlaybackSite", s.Attributes())))))));
-			On("GET", "sites", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0,
-				new XElement("Data", new XElement("Sites", LiveSites().Select(s => new XElement(s.Name, s.Attribute("Name"), s.Attribute("Uri"))))))));
+			On("GET", "sites/playback", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0, new XElement("Data", PlaybackSitesList()))));
+			On("GET", "sites", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0, new XElement("Data", SitesList()))));
 			On("GET", "sites/(.+)/devices", SiteDevices);
-			On("GET", "groups", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0,
-				new XElement("Data", new XElement("ClusterCollection", GroupsRoot()?.Attribute("Name"),
-					new XElement("Groups", Groups().Select(g => new XElement("Group", g.Attribute("Name"), g.Attribute("Uri")))))))));
+			On("GET", "groups", (ctx, m) => Session(ctx, Fields(ctx.Request), id => Reply(ctx, 0, "OK", 0, new XElement("Data", GroupsList()))));
 			On("GET", "groups/(.+)/devices", GroupDevices);
 			On("GET", "camera/(.+)/masking", Masking);
 			On("PUT", @"stream/(\d+)", StreamCommand);
@@ -51,6 +47,12 @@ namespace ValnebexWebServer
 		public IEnumerable<XElement> LiveSites()
 		{
 			return (Data.Element("Sites")?.Elements() ?? Enumerable.Empty<XElement>()).Where(s => s_SiteKinds.Contains(s.Name.LocalName));
+		}
+
+		/// <summary>The live sites as a reply lists them: each by its kind, with its Name and Uri.</summary>
+		private XElement SitesList()
+		{
+			return new XElement("Sites", LiveSites().Select(s => new XElement(s.Name, s.Attribute("Name"), s.Attribute("Uri"))));
 		}
 
 		/// <summary>A site's devices (SimpleCamera|PtzCamera|Microphone) with their SiteName; null for an unknown site.</summary>
@@ -71,6 +73,13 @@ namespace ValnebexWebServer
 			return GroupsRoot()?.Elements("Group") ?? Enumerable.Empty<XElement>();
 		}
 
+		/// <summary>The groups as a reply lists them: the cluster with each group's Name and Uri.</summary>
+		private XElement GroupsList()
+		{
+			return new XElement("ClusterCollection", GroupsRoot()?.Attribute("Name"),
+				new XElement("Groups", Groups().Select(g => new XElement("Group", g.Attribute("Name"), g.Attribute("Uri")))));
+		}
+
 		/// <summary>A group's devices, found by the Uri of each Device reference; null for an unknown group.</summary>
 		public IEnumerable<XElement> GroupDevicesOf(string groupUri)
 		{
@@ -79,9 +88,11 @@ namespace ValnebexWebServer
 				.Where(d => (string)d.Attribute("Uri") == (string)reference.Attribute("Uri")));
 		}
 
-		public IEnumerable<XElement> PlaybackSites()
+		/// <summary>The playback sites as a reply lists them.</summary>
+		private XElement PlaybackSitesList()
 		{
-			return Data.Element("PlaybackSites")?.Elements("PlaybackSite") ?? Enumerable.Empty<XElement>();
+			return new XElement("Sites", (Data.Element("PlaybackSites")?.Elements("PlaybackSite") ?? Enumerable.Empty<XElement>())
+				.Select(s => new XElement("PlaybackSite", s.Attributes())));
 		}
 
 		/// <summary>POST session?type=webclient with Authorization: Basic, or username/password in the query.</summary>

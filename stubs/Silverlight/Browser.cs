@@ -157,8 +157,6 @@ namespace System.Windows.Browser
 
 		/// <summary>The browser's product name; the host may set it (e.g. "Safari").</summary>
 		public string ProductName { get; set; } = "Mozilla";
-		public string Name { get; set; } = "Netscape";
-		public string UserAgent { get; set; } = "Mozilla/5.0";
 	}
 
 	public static class HtmlPage

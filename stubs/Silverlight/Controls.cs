@@ -11,12 +11,6 @@ namespace System.Windows.Controls
 	public class Control : FrameworkElement
 	{
 		public ControlTemplate Template { get; set; }
-
-		public bool ApplyTemplate()
-		{
-			OnApplyTemplate();
-			return true;
-		}
 	}
 
 	public sealed class ControlTemplate : FrameworkTemplate
@@ -293,15 +287,12 @@ namespace System.Windows.Controls
 		private string m_Path;
 
 		public string Filter { get; set; }
-		public string DefaultExt { get; set; }
 
 		public bool? ShowDialog()
 		{
 			m_Path = Chooser != null ? Chooser(this) : null;
 			return m_Path != null;
 		}
-
-		public string SafeFileName { get { return Path.GetFileName(m_Path); } }
 
 		public Stream OpenFile()
 		{

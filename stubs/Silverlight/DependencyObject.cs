@@ -95,12 +95,6 @@ namespace System.Windows
 			}
 		}
 
-		public void ClearValue(DependencyProperty dp)
-		{
-			SetValue(dp, dp.DefaultValue);
-			m_Values.Remove(dp);
-		}
-
 		internal virtual void OnPropertyChanged(DependencyProperty dp, object oldValue, object newValue)
 		{
 		}

@@ -83,7 +83,6 @@ namespace System.Windows.Media
 
 		public MediaStreamType Type { get; }
 		public IDictionary<MediaStreamAttributeKeys, string> MediaAttributes { get; }
-		public int StreamId { get; internal set; }
 	}
 
 	public class MediaStreamSample
@@ -112,8 +111,6 @@ namespace System.Windows.Media
 	public abstract class MediaStreamSource
 	{
 		protected MediaStreamSource() { }
-
-		public int AudioBufferLength { get; set; }
 
 		protected abstract void OpenMediaAsync();
 		protected abstract void SeekAsync(long seekToTime);
@@ -152,7 +149,6 @@ namespace System.Windows.Media
 		}
 
 		protected void ReportSwitchMediaStreamCompleted(MediaStreamDescription mediaStreamDescription) { }
-		protected void ReportGetDiagnosticCompleted(MediaStreamSourceDiagnosticKind diagnosticKind, long diagnosticValue) { }
 	}
 }
 

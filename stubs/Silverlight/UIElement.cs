@@ -94,8 +94,6 @@ namespace System.Windows
 		protected virtual void OnMouseMove(MouseEventArgs e) { }
 		protected virtual void OnMouseLeftButtonDown(MouseButtonEventArgs e) { }
 		protected virtual void OnMouseLeftButtonUp(MouseButtonEventArgs e) { }
-		protected virtual void OnMouseRightButtonDown(MouseButtonEventArgs e) { }
-		protected virtual void OnMouseRightButtonUp(MouseButtonEventArgs e) { }
 	}
 
 	public class FrameworkElement : UIElement

@@ -11,6 +11,16 @@ namespace System.Windows.Controls
 	public class Control : FrameworkElement
 	{
 		public ControlTemplate Template { get; set; }
+
+		/// <summary>Builds the template's element tree (its factory) under the control, as the plug-in's layout does.</summary>
+		public bool ApplyTemplate()
+		{
+			if (Template == null)
+				return false;
+			AddVisualChild(Template.LoadContent() as UIElement);
+			OnApplyTemplate();
+			return true;
+		}
 	}
 
 	public sealed class ControlTemplate : FrameworkTemplate

@@ -1,5 +1,5 @@
-// Stand-in for Silverlight's System.Windows.Media, Media.Imaging and Shapes: brushes, transforms and the
-// element-tree walk; images and media sources are kept, not decoded (Silverlight's decoders are the host's).
+// Stand-in for Silverlight's System.Windows.Media, Media.Imaging, Shapes and MediaElement: brushes, transforms and
+// the element-tree walk; images are kept and media sources played, not decoded (Silverlight's decoders are the host's).
 using System.Collections.Generic;
 using System.IO;
 
@@ -107,7 +107,7 @@ namespace System.Windows.Media
 	}
 
 	/// <summary>The media pipeline calls the protected members; the host (a MediaElement in the plug-in) drives
-	/// them here through the host-side methods and reads what was reported. Samples are not decoded.</summary>
+	/// them through its SetSource and is told what was reported. Samples are not decoded.</summary>
 	public abstract class MediaStreamSource
 	{
 		protected MediaStreamSource() { }
@@ -119,23 +119,18 @@ namespace System.Windows.Media
 		protected abstract void GetDiagnosticAsync(MediaStreamSourceDiagnosticKind diagnosticKind);
 		protected abstract void CloseMedia();
 
-		/// <summary>Host side: what the source reported last.</summary>
-		public IDictionary<MediaSourceAttributesKeys, string> OpenedAttributes { get; private set; }
-		public IEnumerable<MediaStreamDescription> OpenedStreams { get; private set; }
-		public MediaStreamSample LastSample { get; private set; }
-		public event EventHandler SampleReported;
+		/// <summary>The media element playing this source.</summary>
+		internal Controls.MediaElement m_Player;
 
-		/// <summary>Host side: the pipeline's calls.</summary>
-		public void Open() { OpenMediaAsync(); }
-		public void RequestSample(MediaStreamType type) { GetSampleAsync(type); }
-		public void Seek(long time) { SeekAsync(time); }
-		public void Close() { CloseMedia(); }
+		internal void Open() { OpenMediaAsync(); }
+		internal void RequestSample(MediaStreamType type) { GetSampleAsync(type); }
 
 		protected void ReportOpenMediaCompleted(IDictionary<MediaSourceAttributesKeys, string> mediaStreamAttributes,
 			IEnumerable<MediaStreamDescription> availableMediaStreams)
 		{
-			OpenedAttributes = mediaStreamAttributes;
-			OpenedStreams = availableMediaStreams;
+			Controls.MediaElement player = m_Player;
+			if (player != null)
+				player.OnOpened(this, availableMediaStreams);
 		}
 
 		protected void ReportSeekCompleted(long timeSeekedTo) { }
@@ -143,12 +138,51 @@ namespace System.Windows.Media
 
 		protected void ReportGetSampleCompleted(MediaStreamSample mediaStreamSample)
 		{
-			LastSample = mediaStreamSample;
-			if (SampleReported != null)
-				SampleReported(this, EventArgs.Empty);
+			Controls.MediaElement player = m_Player;
+			if (player != null)
+				player.OnSample(this, mediaStreamSample);
 		}
 
 		protected void ReportSwitchMediaStreamCompleted(MediaStreamDescription mediaStreamDescription) { }
+	}
+}
+
+namespace System.Windows.Controls
+{
+	using System.Linq;
+	using System.Windows.Media;
+
+	/// <summary>The plug-in's media player, headless: SetSource opens the source, then asks it for one sample after
+	/// another on the dispatcher until it reports a sample without a stream (its end). Nothing is decoded or shown.</summary>
+	public sealed class MediaElement : FrameworkElement
+	{
+		private MediaStreamSource m_Source;
+
+		/// <summary>Host side: the last sample played.</summary>
+		public MediaStreamSample LastSample { get; private set; }
+
+		public void SetSource(MediaStreamSource mediaStreamSource)
+		{
+			if (m_Source != null)
+				m_Source.m_Player = null;
+			m_Source = mediaStreamSource;
+			mediaStreamSource.m_Player = this;
+			Dispatcher.BeginInvoke(mediaStreamSource.Open);
+		}
+
+		internal void OnOpened(MediaStreamSource source, IEnumerable<MediaStreamDescription> streams)
+		{
+			MediaStreamType type = streams.First().Type;
+			Dispatcher.BeginInvoke(() => source.RequestSample(type));
+		}
+
+		internal void OnSample(MediaStreamSource source, MediaStreamSample sample)
+		{
+			if (sample.Stream == null)
+				return;
+			LastSample = sample;
+			Dispatcher.BeginInvoke(() => source.RequestSample(sample.MediaStreamDescription.Type));
+		}
 	}
 }
 

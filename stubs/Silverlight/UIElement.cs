@@ -81,6 +81,13 @@ namespace System.Windows
 		public event MouseButtonEventHandler MouseRightButtonUp;
 		public event KeyEventHandler KeyDown;
 
+		/// <summary>A layout pass: raises LayoutUpdated.</summary>
+		public void UpdateLayout()
+		{
+			if (LayoutUpdated != null)
+				LayoutUpdated(this, EventArgs.Empty);
+		}
+
 		/// <summary>Host side: a press of the left mouse button on the element.</summary>
 		public void RaiseMouseLeftButtonDown(MouseButtonEventArgs e)
 		{

@@ -48,6 +48,20 @@ namespace ValnebexWebSilverlightCore.Tests
             return matrix.Children.OfType<VideoMatrixItem>().Single(t => t.Content == device);
         }
 
+        /// <summary>The tile's template built with the media elements of its device's data template, then a
+        /// layout pass, as the plug-in shows a tile.</summary>
+        public static MediaElement[] ShowMediaElements(VideoMatrixItem tile, params string[] names)
+        {
+            var elements = names.Select(name => new MediaElement { Name = name }).ToArray();
+            var root = new Grid();
+            foreach (MediaElement element in elements)
+                root.Children.Add(element);
+            tile.Template = new ControlTemplate { Factory = () => root };
+            tile.ApplyTemplate();
+            tile.UpdateLayout();
+            return elements;
+        }
+
         /// <summary>A press on the element that runs the action, as its trigger in the template does.</summary>
         public static void Press(FrameworkElement element, TriggerAction action)
         {
@@ -153,7 +167,7 @@ namespace ValnebexWebSilverlightCore.Tests
         }
 
         [Fact]
-        public void LiveAudioSamplesGoToTheStreamsMediaSource()
+        public void LiveAudioSamplesReachTheTilesMediaElement()
         {
             using (var plugin = new Plugin(18153))
             {
@@ -161,20 +175,34 @@ namespace ValnebexWebSilverlightCore.Tests
                 var matrix = VideoViews.MatrixInPage(plugin, 4);
                 var lobby = new LiveMicrophone { Name = "Lobby", Uri = "Kollector_1$Microphone$3", SiteName = "Kollector_1", SampleRate = SampleRate.Rate8000 };
                 matrix.AddItem(lobby);
-                Plugin.Pump(() => lobby.ConnectionState == ConnectionState.Active);
 
-                // The tile's media element opens the microphone's source and asks for samples.
-                System.Windows.Media.MediaStreamSource source = StreamsManager.Instance.GetAudioStreamSource(lobby);
-                source.Open();
-                Plugin.Pump(() => source.OpenedStreams != null);
-                var description = source.OpenedStreams.Single();
+                // The tile's media element (LiveAudioTemplate's) plays the microphone's source.
+                MediaElement media = VideoViews.ShowMediaElements(VideoViews.TileOf(matrix, lobby), "_mediaElement")[0];
+                Plugin.Pump(() => media.LastSample != null);
+                var description = media.LastSample.MediaStreamDescription;
                 Assert.Equal(System.Windows.Media.MediaStreamType.Audio, description.Type);
                 // WAVEFORMATEX of 16-bit mono PCM at 8000 Hz.
                 Assert.Equal("01000100401F0000803E0000020010000000", description.MediaAttributes[System.Windows.Media.MediaStreamAttributeKeys.CodecPrivateData]);
-                source.RequestSample(System.Windows.Media.MediaStreamType.Audio);
-                Plugin.Pump(() => source.LastSample != null);
                 // The server's parts are 100 ms of samples: 1600 bytes.
-                Assert.Equal(1600, source.LastSample.Count);
+                Assert.Equal(1600, media.LastSample.Count);
+                matrix.RemoveAllItems();
+                Plugin.Pump(() => plugin.Server.Streams.IsEmpty);
+            }
+        }
+
+        [Fact]
+        public void AMaskedCameraInTheMatrixGetsItsBlocks()
+        {
+            using (var plugin = new Plugin(18156))
+            {
+                VideoViews.OpenSession(plugin);
+                var matrix = VideoViews.MatrixInPage(plugin, 4);
+                var entrance = new LiveSimpleCamera { Name = "Entrance", Uri = "Kollector_1$Camera$1", SiteName = "Kollector_1" };
+                matrix.AddItem(entrance);
+                // Areas "0,0,4,2 20,17,2,1" of the server's masking: ten blocks for the tile's masker.
+                Plugin.Pump(() => entrance.Masking != null);
+                Assert.Equal(22, entrance.Masking.BlocksPerRow);
+                Assert.Equal(10, entrance.Masking.BlockMapBytes.Sum(b => Convert.ToString(b, 2).Count(c => c == '1')));
                 matrix.RemoveAllItems();
                 Plugin.Pump(() => plugin.Server.Streams.IsEmpty);
             }
@@ -197,15 +225,20 @@ namespace ValnebexWebSilverlightCore.Tests
                 VideoViews.LayoutRoot(plugin).Children.Add(play);
                 play.RaiseClick();
                 var group = (PlaybackGroup)matrix.SelectedItem;
+                // The tile (PlaybackGroupVideoTemplate) plays the group's sound in its _audioElement.
+                MediaElement sound = VideoViews.ShowMediaElements(VideoViews.TileOf(matrix, group), "_mediaElement", "_audioElement")[1];
                 Plugin.Pump(() => group.Camera.ImageSource != null && group.LastFrameTime.HasValue
-                    && plugin.Server.Streams.Values.Count(s => s.IsPlayback) == 2);
-                Assert.NotNull(StreamsManager.Instance.GetAudioStreamSource(group));
+                    && plugin.Server.Streams.Values.Count(s => s.IsPlayback) == 2 && sound.LastSample != null);
+                DateTime first = group.LastFrameTime.Value;
+                Plugin.Pump(() => group.LastFrameTime > first.AddSeconds(4));
 
-                // x5: both streams of the group go on at that speed, and frames keep coming.
+                // x5: both streams of the group go on at that speed from the camera's time, and frames keep coming.
                 group.PlaybackSpeed = PlaybackSpeedEnum.Forward5;
                 Plugin.Pump(() => group.PlaybackSpeed == PlaybackSpeedEnum.Forward5);
                 Assert.True(StreamsManager.Instance.RequestChangePlaybackSpeed(group, PlaybackSpeedUtil.PlaybackSpeedEnumToPlayStep(PlaybackSpeedEnum.Forward5), 100));
                 Plugin.Pump(() => plugin.Server.Streams.Values.All(s => s.Rate == 5));
+                DateTime[] positions = plugin.Server.Streams.Values.Select(s => s.Position).ToArray();
+                Assert.InRange((positions[0] - positions[1]).Duration().TotalSeconds, 0, 2);
                 DateTime? before = group.LastFrameTime;
                 Plugin.Pump(() => group.LastFrameTime > before.Value.AddSeconds(2));
                 matrix.RemoveAllItems();

@@ -3,8 +3,11 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
+using Valnebex.Web.Silverlight.Core.Actions.Utilities;
 using Valnebex.Web.Silverlight.Core.DomainModel.LiveTree;
 using Valnebex.Web.Silverlight.Core.DomainModel.Playback;
+using Valnebex.Web.Silverlight.Core.Services.Settings;
 using Valnebex.Web.Silverlight.Core.Streams;
 
 namespace Valnebex.Web.Silverlight.Core.Controls
@@ -14,7 +17,8 @@ namespace Valnebex.Web.Silverlight.Core.Controls
     /// or 16); each tile holds one device, whose stream the matrix activates through
     /// StreamsManager when the device is added and deactivates when it is removed. Tiles that
     /// are not shown keep their device with the stream suspended. One tile is the current one:
-    /// its device is SelectedItem.
+    /// its device is SelectedItem. The media elements of a tile's template play its stream's
+    /// sources, and a live camera gets its masking from the server when it is started.
     /// </summary>
     public class VideoMatrix : Grid
     {
@@ -30,6 +34,11 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         private int _nCurrentRectangle = 0;
         private int _nPreviousSize = 1;
 
+        static VideoMatrix()
+        {
+            SettingsService.RequestMaskingCompleted += OnRequestMaskingCompleted;
+        }
+
         public VideoMatrix()
         {
             for (int i = 0; i < MAX_TILES; i++)
@@ -37,6 +46,7 @@ namespace Valnebex.Web.Silverlight.Core.Controls
                 VideoMatrixItem tile = new VideoMatrixItem();
                 int nTile = i;
                 tile.MouseLeftButtonDown += delegate(object sender, MouseButtonEventArgs e) { SetCurrentRectangle(nTile); };
+                tile.LayoutUpdated += delegate(object sender, EventArgs e) { SetMediaSources(tile); };
                 _tiles[i] = tile;
                 Children.Add(tile);
             }
@@ -251,13 +261,50 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         private static void ActivateStream(object item)
         {
             if (item is LiveCamera)
+            {
                 StreamsManager.Instance.ActivateLiveVideo((LiveCamera)item, 0, DomainModel.Video.VideoSettings.Intance.ForceFlags);
+                SettingsService.RequestCameraMaskingSettings(((LiveCamera)item).Uri, item);
+            }
             else if (item is LiveMicrophone)
                 StreamsManager.Instance.ActivateLiveAudio((LiveMicrophone)item);
             else if (item is PlaybackCamera)
                 StreamsManager.Instance.ActivatePlaybackCamera((PlaybackCamera)item);
             else if (item is PlaybackGroup)
                 StreamsManager.Instance.ActivatePlaybackGroup((PlaybackGroup)item);
+        }
+
+        /// <summary>
+        /// Once the tile's template has built its media elements and its device's stream exists:
+        /// _mediaElement plays the video source (a microphone's audio source), _audioElement a
+        /// group's audio source. Each element is given a source once (kept in its Tag).
+        /// </summary>
+        private static void SetMediaSources(VideoMatrixItem tile)
+        {
+            object device = tile.Content;
+            if (device == null || tile.IsSuspended)
+                return;
+            SetMediaSource(VisualHelpers.FindElementByName(tile, "_mediaElement") as MediaElement,
+                device is LiveMicrophone ? StreamsManager.Instance.GetAudioStreamSource(device) : StreamsManager.Instance.GetVideoStreamSource(device));
+            if (device is PlaybackGroup)
+                SetMediaSource(VisualHelpers.FindElementByName(tile, "_audioElement") as MediaElement, StreamsManager.Instance.GetAudioStreamSource(device));
+        }
+
+        private static void SetMediaSource(MediaElement element, MediaStreamSource source)
+        {
+            if (element == null || source == null || element.Tag == source)
+                return;
+            element.Tag = source;
+            element.SetSource(source);
+        }
+
+        /// <summary>
+        /// A live camera takes the masking the server has for it; one without keeps none.
+        /// </summary>
+        private static void OnRequestMaskingCompleted(object sender, RequestCameraMaskingAsyncEventArgs e)
+        {
+            LiveCamera camera = e.Device as LiveCamera;
+            if (camera != null && e.Masking != null)
+                camera.Masking = e.Masking;
         }
 
         /// <summary>

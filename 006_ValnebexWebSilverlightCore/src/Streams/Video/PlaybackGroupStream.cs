@@ -58,7 +58,8 @@ namespace Valnebex.Web.Silverlight.Core.Streams.Video
 
         public override bool RequestChangePlaybackSpeed(int nPlayStep, uint nSpeed)
         {
-            _audioStream.RequestChangePlaybackSpeed(nPlayStep, nSpeed);
+            // The microphone goes on from the time the camera has reached.
+            _audioStream.RequestChangePlaybackSpeed(nPlayStep, nSpeed, PlaybackTime);
             return base.RequestChangePlaybackSpeed(nPlayStep, nSpeed);
         }
 
@@ -82,7 +83,7 @@ namespace Valnebex.Web.Silverlight.Core.Streams.Video
         /// <summary>
         /// The microphone's part of the group: audio from playback/{uri}/stream.
         /// </summary>
-        private class GroupAudioStream : LiveAudioStream, IPlaybackManager
+        private class GroupAudioStream : LiveAudioStream
         {
             private PlaybackMicrophone Microphone
             {
@@ -108,12 +109,11 @@ namespace Valnebex.Web.Silverlight.Core.Streams.Video
             {
             }
 
-            public bool RequestChangePlaybackSpeed(int nPlayStep, uint nSpeed)
+            public bool RequestChangePlaybackSpeed(int nPlayStep, uint nSpeed, ulong nStartTime)
             {
                 if (ContextId == 0)
                     return false;
-                PlaybackVideoActivateParams activateParams = (PlaybackVideoActivateParams)ActivateParams;
-                return Services.PlaybackVideo.PlaybackVideoService.RequestChangePlaybackSpeed(ContextId, nPlayStep, nSpeed, (ulong)(activateParams.InitTime.ToFileTime() / 10000));
+                return Services.PlaybackVideo.PlaybackVideoService.RequestChangePlaybackSpeed(ContextId, nPlayStep, nSpeed, nStartTime);
             }
 
             public bool RequestPausePlayback()

@@ -50,9 +50,16 @@ namespace Valnebex.Web.Silverlight.Core.Streams.Video
         {
             if (ContextId == 0)
                 return false;
-            // The server goes on from the last frame shown, or from the start time.
-            ulong nStartTime = _nLastFrameTimeStamp != 0 ? _nLastFrameTimeStamp : (ulong)(((PlaybackVideoActivateParams)ActivateParams).InitTime.ToFileTime() / 10000);
-            return PlaybackVideoService.RequestChangePlaybackSpeed(ContextId, nPlayStep, nSpeed, nStartTime);
+            return PlaybackVideoService.RequestChangePlaybackSpeed(ContextId, nPlayStep, nSpeed, PlaybackTime);
+        }
+
+        /// <summary>
+        /// The time the server goes on from: the last frame shown, or the start time (ms since
+        /// 1601 UTC).
+        /// </summary>
+        protected ulong PlaybackTime
+        {
+            get { return _nLastFrameTimeStamp != 0 ? _nLastFrameTimeStamp : (ulong)(((PlaybackVideoActivateParams)ActivateParams).InitTime.ToFileTime() / 10000); }
         }
 
         public virtual bool RequestPausePlayback()

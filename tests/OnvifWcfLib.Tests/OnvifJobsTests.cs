@@ -135,6 +135,29 @@ namespace OnvifWcfLib.Tests
 		}
 
 		[Fact]
+		public void EventService_RepliesInTheNotificationNamespacesAreRead()
+		{
+			using (StartCamera(18096))
+			using (var se = new ServiceEntry<Event.EventPortTypeClient, Event.EventPortType>("http://127.0.0.1:18096/onvif/event_service",
+				new WcfCredentials(SecurityKind.HttpBasic, "admin", "admin")))
+			{
+				bool fixedTopicSet;
+				Event.TopicSetType topicSet;
+				string[] dialects, filters, policies, schemas;
+				System.Xml.XmlElement[] any = new System.Xml.XmlElement[0];
+				se.Client.GetEventProperties(out fixedTopicSet, out topicSet, out dialects, out filters, out policies, out schemas, out any);
+				Assert.True(fixedTopicSet);
+				Assert.Equal(new[] { "VideoSource", "Device" }, topicSet.Any.Select(e => e.LocalName));
+
+				DateTime currentTime;
+				DateTime? terminationTime;
+				se.Client.CreatePullPointSubscription(null, "PT30S", null, ref any, out currentTime, out terminationTime);
+				Assert.InRange(currentTime.ToUniversalTime(), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+				Assert.Equal(30, (terminationTime.Value - currentTime).TotalSeconds, 0);
+			}
+		}
+
+		[Fact]
 		public void EventPush_GateReceivesNotifyRenewsAndUnsubscribes()
 		{
 			using (StartCamera(18093))

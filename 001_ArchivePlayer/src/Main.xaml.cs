@@ -1030,7 +1030,7 @@ namespace ArchivePlayer
             if (!m_bIsInFullScreen)
             {
                 // start storyboard animation
-                m_sbBeginFullScreen.Begin();
+                m_sbBeginFullScreen.Begin(this);
 
                 m_bIsInFullScreen = true;
             }
@@ -1077,7 +1077,7 @@ namespace ArchivePlayer
             if (m_bIsInFullScreen)
             {
                 // start storyboard animation
-                m_sbEndFullScreen.Begin();
+                m_sbEndFullScreen.Begin(this);
                 m_bIsInFullScreen = false;
                 // close the fullscreen window
                 if (m_FullScreenSplash != null)

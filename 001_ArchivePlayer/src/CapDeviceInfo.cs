@@ -46,12 +46,25 @@ namespace ArchivePlayer
         }
 
         /// <summary>
-        /// Hashing goes by reference while equality goes by value. Equal objects can therefore get
-        /// different hashes, so hash-based collections will not match them.
+        /// Hashing goes by value, using the device ID and the site name, so equal objects get the
+        /// same hash.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                if (DeviceAddress != null)
+                    hash = hash * 31 + HashOf(DeviceAddress.deviceAddress.deviceID);
+                if (SiteAddress != null)
+                    hash = hash * 31 + HashOf(SiteAddress.name);
+                return hash;
+            }
+        }
+
+        private static int HashOf(object value)
+        {
+            return value == null ? 0 : value.GetHashCode();
         }
 
         /// <summary>

@@ -513,10 +513,12 @@ namespace ArchivePlayer
             AddActivateBookmarkRecordSetRequests();
 
             if (ProccessRequests())
+            {
                 StartWaitAnimation();
+                return MqsResult.MQS_RESULT_OK;
+            }
 
-            // This overload returns MQS_RESULT_FAILURE on every path, whatever the outcome of the
-            // requests.
+            // A failure is returned when the activation request could not be sent.
             return MqsResult.MQS_RESULT_FAILURE;
         }
 
@@ -1041,7 +1043,7 @@ namespace ArchivePlayer
             CapVideoWindow videoWindow = FindVideoWindow(nRect);
             if (videoWindow != null)
             {
-                Point ptScreen = videoWindow.PointToScreen(e.Location);
+                Point ptScreen = this.PointToScreen(e.Location);
                 Point ptClient = this.PointToClient(ptScreen);
                 HandleMouseWheel(videoWindow, ptClient, e.Delta);
             }
@@ -1159,7 +1161,7 @@ namespace ArchivePlayer
             }
             // If there were any new windows to open then do so and add them ready for
             // reactivation
-            else if (playbacksToActivate.Count > 0)
+            if (playbacksToActivate.Count > 0)
             {
                 foreach (PlaybackItem playbackItem in playbacksToActivate)
                 {
@@ -1906,14 +1908,22 @@ namespace ArchivePlayer
 
             List<uint> aPlaybackIDs = m_PlaybackGroup.GetPlaybackIDs();
 
-            if (aPlaybackIDs == null || aPlaybackIDs.Count == 0)
+            if ((aPlaybackIDs == null || aPlaybackIDs.Count == 0) && m_VideoAreaItems.Count == 0)
                 return 0;
             else
             {
-                // Takes the last ID in the group's list, plus one. For example, IDs [0,1,2] give
-                // 3, and an empty group gives 0. The new ID is only unused if the list's last
-                // entry is its largest.
-                uint nMaxID = aPlaybackIDs[aPlaybackIDs.Count - 1];
+                // Takes the largest ID in the group's list and in the listed items, plus one.
+                // For example, IDs [0,1,2] give 3, and no IDs at all give 0.
+                uint nMaxID = 0;
+                if (aPlaybackIDs != null)
+                    foreach (uint nID in aPlaybackIDs)
+                        nMaxID = Math.Max(nMaxID, nID);
+                foreach (VideoAreaItem videoAreaItem in m_VideoAreaItems)
+                {
+                    PlaybackItem item = videoAreaItem as PlaybackItem;
+                    if (item != null)
+                        nMaxID = Math.Max(nMaxID, item.nID);
+                }
                 return nMaxID + 1;
             }
         }

@@ -128,6 +128,15 @@ namespace ArchivePlayer.Tests
                     Assert.Equal(2, a.Group.GetPlaybackIDs().Count);
                     Assert.Equal(2, a.Layout.Count);
                 }
+
+                // A device added while the gate's window is hidden gets an ID of its own, so the gate comes back.
+                a.Area.NumberOfRectangles = 1;
+                a.Idle();
+                a.Add("Door microphone");
+                a.Area.NumberOfRectangles = 4;
+                a.Idle();
+                Assert.True(gate.Visible);
+                Assert.Equal(new uint[] { 0, 1, 2 }, a.Group.GetPlaybackIDs().OrderBy(n => n));
             }
         }
 

@@ -578,7 +578,7 @@ namespace AutoArchiver
             }
             // _bErrorState is only ever set to true, so a failure from any earlier step also makes
             // this return false.
-            return !_bErrorState;
+            return !_bErrorState && _bIsArchiveInProcess;
         }
         void ProgressEventHandler(ArchivingProgressData progress, MqsResult result)
         {
@@ -591,6 +591,10 @@ namespace AutoArchiver
 
         void OnProgressEvent(ArchivingProgressData progress, MqsResult result)
         {
+            if (_archiver == null)
+            {
+                return;
+            }
             if (result != MqsResult.Success)
             {
                 _archiver.CancelArchiving();

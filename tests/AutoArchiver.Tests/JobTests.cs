@@ -166,6 +166,18 @@ namespace AutoArchiver.Tests
 		}
 
 		[Fact]
+		public void Autostart_WithTheSavedDriveNoLongerListed_StartsTheCloseTimer()
+		{
+			using (var h = new Harness())
+			{
+				h.SaveSettings(@"Z:\");
+				h.Form.Show();
+				Assert.Equal(-1, h.Control<ComboBox>("_cbDrives").SelectedIndex);
+				Assert.True(h.Control<Timer>("_timer").Enabled);
+			}
+		}
+
+		[Fact]
 		public void Abort_StopsTheArchive_BarAtZero()
 		{
 			using (var h = new Harness(rate: 10000))

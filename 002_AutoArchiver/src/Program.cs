@@ -65,7 +65,8 @@ namespace AutoArchiver
 			System.Text.StringBuilder errorSb = new System.Text.StringBuilder();
 			FillExceptionInfo(e.Exception, errorSb);
 
-			errorSb.ToString();
+			MessageBox.Show(errorSb.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			Application.Exit();
 		}
 
 		/// <summary>

@@ -370,6 +370,11 @@ namespace RennoNo
 
                 ShowMessage("Configuration finished at " + DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToLongTimeString() + "\n", "Configuration Process...", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
+                try
+                {
+                    bool bWebServiceAndWampStarted = StartServices();
+                }
+                catch (Exception) { }
                 return ReturnCode.eOK;
             }
             else
@@ -1430,9 +1435,11 @@ namespace RennoNo
 
             if (m_thrWhileProcessRunning != null)
             {
-                // Waits at most 500 ms. The worker may still be finishing when the flags are reset
-                // below.
+                // Waits at most 500 ms. If the worker is still finishing, it resets the flags and
+                // the buttons itself when it ends.
                 bool joined = m_thrWhileProcessRunning.Join(500);
+                if (!joined)
+                    return;
                 m_thrWhileProcessRunning = null;
             }
 

@@ -110,12 +110,15 @@ namespace OnvifWcfLib
         /// </summary>
         public void Destroy()
         {
-            _point.RemoveGate(this);
+            lock (_myStaticLocker)
+            {
+                _point.RemoveGate(this);
 
-            if (!_point.HasAnyGates())
-                _point.Stop();
+                if (!_point.HasAnyGates())
+                    _point.Stop();
 
-            _point = null;
+                _point = null;
+            }
         }
 
         /// <summary>
@@ -457,20 +460,20 @@ namespace OnvifWcfLib
 
         public void Close()
         {
+            string hostUri = GetHostBaseUri();
             lock (_subscriptions)
             {
-                string hostUri = GetHostBaseUri();
                 // Remaining subscriptions are only reported, not cancelled, so cameras may keep
                 // posting to a closed endpoint until their subscriptions expire.
                 if (_subscriptions.Any())
                     Util.Err("BaseNotificationPoint.Close - Not all subscriptions are removed!");
-
-                // Unregistered before the host closes so that Notify stops routing to this point.
-                NotificationService.RemoveNotificationPoint(this);
-                _host.Close();
-
-                Util.Log("BaseNotificationPoint.Close: OK. Uri={0}", hostUri);
             }
+
+            // Unregistered before the host closes so that Notify stops routing to this point.
+            NotificationService.RemoveNotificationPoint(this);
+            _host.Close();
+
+            Util.Log("BaseNotificationPoint.Close: OK. Uri={0}", hostUri);
         }
 
 

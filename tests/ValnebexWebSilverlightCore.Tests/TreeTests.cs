@@ -34,9 +34,12 @@ namespace ValnebexWebSilverlightCore.Tests
 		public void LiveTree_ExpandingASite_LoadsItsDevices()
 		{
 			LiveSite site = m_Session.Main.LiveRoot[0].LiveTreeSites.First(s => s.Name == "Kollector_1");
+			LiveSite transmitter = m_Session.Main.LiveRoot[0].LiveTreeSites.First(s => s.Name == "Transmitter_1");
 			TreeViewItem node = Click(site, new ExpandCollapseLiveSiteAction());
 			Assert.True(node.IsExpanded);
-			Plugin.Pump(() => site.Devices.Count == 3);
+			// A second site expanded while the first one's devices are still coming loads its own too.
+			Click(transmitter, new ExpandCollapseLiveSiteAction());
+			Plugin.Pump(() => site.Devices.Count == 3 && transmitter.Devices.Count == 1);
 			Assert.IsType<LiveSimpleCamera>(site.Devices[0]);
 			Assert.IsType<LivePtzCamera>(site.Devices[1]);
 			Assert.IsType<LiveMicrophone>(site.Devices[2]);

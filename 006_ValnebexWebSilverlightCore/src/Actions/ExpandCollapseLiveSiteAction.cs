@@ -50,6 +50,9 @@ namespace Valnebex.Web.Silverlight.Core.Actions
 
 		private void LiveTreeService_RequestDevicesCompleted(object sender, Valnebex.Web.Silverlight.Core.Services.LiveTree.RequestLiveSiteDevicesAsyncEventArgs e)
 		{
+			if ((this._liveSite == null) || (this._liveSite.Id != e.SiteId))
+				return;
+
 			LiveTreeService.RequestDevicesCompleted -= new EventHandler<Valnebex.Web.Silverlight.Core.Services.LiveTree.RequestLiveSiteDevicesAsyncEventArgs>(LiveTreeService_RequestDevicesCompleted);
 			LiveTreeService.RequestFailed -= new EventHandler<Valnebex.Web.Silverlight.Core.Services.RequestFailedEventArgs>(LiveTreeService_RequestFailed);
 

@@ -108,9 +108,12 @@ namespace ValnebexWebSilverlightCore.Tests
 		public void AlarmsList_IsFilled_AndTheToggleHighlighted()
 		{
 			int before = m_Session.Main.Alarms.Count;
+			new PollAlarmServiceAction();	// the action of a view that was discarded
 			var toggle = new ToggleButton { IsChecked = false };
 			Plugin.Trigger(toggle, "Loaded", new PollAlarmServiceAction()).RaiseLoaded();
 			Plugin.Pump(() => m_Session.Main.Alarms.Count >= before + 5);
+			Plugin.PumpFor(50);
+			Assert.Equal(before + 5, m_Session.Main.Alarms.Count);
 			Assert.Equal("Kollector_1", m_Session.Main.Alarms[0].SiteName);
 			Assert.Equal("Highlighted", VisualStateManager.GetCurrentState(toggle));
 		}

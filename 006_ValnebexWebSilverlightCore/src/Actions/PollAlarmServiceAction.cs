@@ -12,7 +12,6 @@ namespace Valnebex.Web.Silverlight.Core.Actions
     {
         public PollAlarmServiceAction()
         {
-            AlarmService.RequestAlarmsCompleted += OnRequestAlarmsCompleted;
         }
 
         ~PollAlarmServiceAction()
@@ -22,11 +21,14 @@ namespace Valnebex.Web.Silverlight.Core.Actions
 
         protected override void Invoke(object parameter)
         {
+            AlarmService.RequestAlarmsCompleted -= OnRequestAlarmsCompleted;
+            AlarmService.RequestAlarmsCompleted += OnRequestAlarmsCompleted;
             AlarmService.RequestAlarmsAsynchronous();
         }
 
         private void OnRequestAlarmsCompleted(object sender, RequestAlarmsAsyncEventArgs e)
         {
+            AlarmService.RequestAlarmsCompleted -= OnRequestAlarmsCompleted;
             MainViewModel mainViewModel = ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel as MainViewModel;
 
             Execute.Instance.PostToUiThread(ignore =>

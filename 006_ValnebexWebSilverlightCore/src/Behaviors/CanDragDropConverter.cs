@@ -14,6 +14,10 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             bool canDragDrop = false;
+            if (value == null)
+            {
+                return canDragDrop;
+            }
             // Because the attribute is declared with Inherited = false, a subclass of a marked
             // type reads as not draggable unless it is marked itself.
             CanDragDropDeviceAttribute attribute = (CanDragDropDeviceAttribute)Attribute.GetCustomAttribute(

@@ -196,6 +196,8 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
                     (element.RenderTransform is TranslateTransform) ?
                     element.RenderTransform : translateTransform;
 
+                isUnderDropHost = false;
+
                 // Subscribe to the MouseMove and MouseLeftButtonUp events
                 element.MouseMove += new MouseEventHandler(DragDelta);
                 // The handlers go on the dragged visual, not the associated element. Mouse capture
@@ -280,9 +282,9 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
                     if (isUnderDropHost)
                     {
                         // The position is reported only while the pointer is inside the target.
-                        // The item is the presenter's Content, so the sender is expected to be the
-                        // templated ContentPresenter.
-                        drop.SendMousePositionAccordingToContol(currentPointInDropHost, new DragEventArgs(((ContentPresenter)sender).Content, args));
+                        // The item is the presenter's Content, or the element's DataContext when
+                        // no template is used.
+                        drop.SendMousePositionAccordingToContol(currentPointInDropHost, new DragEventArgs(GetDragItem(sender), args));
                     }
                 } 
             }
@@ -328,7 +330,7 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
 
                 if (dropHost is IDropHighlight)
                 {
-                    ((IDropHighlight)dropHost).DropExecute(sender, new DragDropEndEventArgs(((ContentPresenter)sender).Content, args));
+                    ((IDropHighlight)dropHost).DropExecute(sender, new DragDropEndEventArgs(GetDragItem(sender), args));
                 }
             }
             else
@@ -363,8 +365,14 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
             EventHandler<DragDropEndEventArgs> handler = this.DragDropEnd;
             if (null != handler)
             {
-                handler(sender, new DragDropEndEventArgs(((ContentPresenter)sender).Content, null));
+                handler(sender, new DragDropEndEventArgs(GetDragItem(sender), null));
             }
+        }
+
+        private static object GetDragItem(object sender)
+        {
+            ContentPresenter contentPresenter = sender as ContentPresenter;
+            return contentPresenter != null ? contentPresenter.Content : ((FrameworkElement)sender).DataContext;
         }
 
 
@@ -381,7 +389,8 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
     }
 
     /// <summary>
-    /// DragItem is the presenter's Content. MouseEventArgs is null when raised through DragDropEnd.
+    /// DragItem is the presenter's Content, or the element's DataContext without a template.
+    /// MouseEventArgs is null when raised through DragDropEnd.
     /// </summary>
     public class DragDropEndEventArgs : EventArgs
     {

@@ -277,6 +277,7 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
         private void ResetDragInfo(object sender)
         {
             _bIsDragged = false;
+            _bIsUnderDropHost = false;
 
             if (_draggedSource != null)
             {

@@ -76,8 +76,11 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         protected override void OnMouseLeave(MouseEventArgs e)
         {
             base.OnMouseLeave(e);
-            // Leaving clears the press without sending StopAll, so a motion already sent is not
-            // stopped here.
+            // Leaving clears the press and sends StopAll, so a motion already sent is stopped
+            // here.
+            LivePtzCamera liveCamera = this.DataContext as LivePtzCamera;
+            if (_bIsMouseDown && liveCamera != null)
+                SendPtzAction(liveCamera.ContextId, PtzCommandEnum.StopAll, 0, 0);
             _bIsMouseDown = false;
         }
 

@@ -15,6 +15,10 @@ namespace System.Windows
 		public object OriginalSource { get; set; }
 	}
 
+	public sealed class RoutedEvent
+	{
+	}
+
 	public sealed class SizeChangedEventArgs : RoutedEventArgs
 	{
 		public SizeChangedEventArgs(Size previousSize, Size newSize)
@@ -80,6 +84,15 @@ namespace System.Windows
 		public event MouseButtonEventHandler MouseRightButtonDown;
 		public event MouseButtonEventHandler MouseRightButtonUp;
 		public event KeyEventHandler KeyDown;
+
+		public static readonly RoutedEvent MouseLeftButtonUpEvent = new RoutedEvent();
+
+		/// <summary>A handler of a routed event; events are not routed here, so every handler is called.</summary>
+		public void AddHandler(RoutedEvent routedEvent, Delegate handler, bool handledEventsToo)
+		{
+			if (routedEvent == MouseLeftButtonUpEvent)
+				MouseLeftButtonUp += (MouseButtonEventHandler)handler;
+		}
 
 		/// <summary>A layout pass: raises LayoutUpdated.</summary>
 		public void UpdateLayout()

@@ -87,12 +87,13 @@ namespace Valnebex.Web.Silverlight.Core.Controls
             _panSpeedSlider = (Slider)GetTemplateChild("_panSpeedSlider");
             // Speed is sent on mouse up, so dragging the thumb sends one command at release and
             // keyboard changes send none.
-            _panSpeedSlider.MouseLeftButtonUp += new MouseButtonEventHandler(OnPanSpeedChanged);
+            _panSpeedSlider.AddHandler(UIElement.MouseLeftButtonUpEvent, new MouseButtonEventHandler(OnPanSpeedChanged), true);
         }
 
         private void OnPanTiltPanelMouseDown(object sender, MouseButtonEventArgs e)
         {
             _bPanTiltIsMouseDown = true;
+            _panTiltPanel.CaptureMouse();
 
             // Presses outside the panel bounds send nothing.
             if (IsPositionValid(e.GetPosition(_panTiltPanel)))
@@ -121,6 +122,7 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         {
             // StopAll is sent on every release, even when the press began elsewhere.
             _bPanTiltIsMouseDown = false;
+            _panTiltPanel.ReleaseMouseCapture();
 
             // stop ptz pan/tilt
             SendPtzAction(PtzCommandEnum.StopAll, 0, 0);

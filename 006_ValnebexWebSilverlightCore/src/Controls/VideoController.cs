@@ -93,8 +93,8 @@ namespace Valnebex.Web.Silverlight.Core.Controls
 
             if (_bIsMenuBarVisible)
             {
-                // The menu is closed only when the show timer actually opened it; this keeps the
-                // flag and the visual state in step.
+                // The menu is closed only when the show timer or the menu bar actually opened it;
+                // this keeps the flag and the visual state in step.
                 ExtendedVisualStateManager.GoToElementState(this, "MenuClosed", true);
                 _bIsMenuBarVisible = false;
             }
@@ -110,6 +110,7 @@ namespace Valnebex.Web.Silverlight.Core.Controls
             // While the pointer is over the menu bar, both timers are stopped so the menu stays
             // open in front for as long as the pointer rests there.
             ExtendedVisualStateManager.GoToElementState(this, "MenuOpenInFront", true);
+            _bIsMenuBarVisible = true;
 
             if (_showTimer.IsEnabled)
                 _showTimer.Stop();
@@ -145,8 +146,8 @@ namespace Valnebex.Web.Silverlight.Core.Controls
             ExtendedVisualStateManager.GoToElementState(this, "MenuOpenInBack", true);
             _bIsMenuBarVisible = true;
 
-            // The menu only counts as visible from this point on, so a pointer that passes through
-            // in under 150 ms never opens it.
+            // The menu counts as visible once opened here or from the menu bar, so a pointer that
+            // passes through in under 150 ms without reaching the menu bar never opens it.
             SetHideTimer();
         }
 

@@ -180,9 +180,9 @@ namespace Valnebex.Web.Silverlight.Core.Controls
             if (videoListBoxItem != item)
             {
                 ObjectToItemContainer.Remove(item);
-                // Removing a container moves the next free cell back by one cell. This assumes the
-                // removed item was the last one placed.
-                GoToPreviousIndex();
+                // Removing a container re-places the remaining items so no gap is left and the
+                // next free cell follows the last placed item.
+                ArrangePanel();
             }
         }
 
@@ -235,15 +235,16 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         /// </summary>
         protected void ArrangePanel()
         {
-            // Placement starts over from cell (0,0) and runs through Items in order; this assumes
-            // each item's container already exists.
+            // Placement starts over from cell (0,0) and runs through Items in order; items whose
+            // container does not exist yet are placed when their container is prepared.
             _lastColumnIndex = 0;
             _lastRowIndex = 0;
 
             foreach (object obj in Items)
             {
                 VideoListBoxItem item = GetItemContainerForObject(obj);
-                ArrangeItem(item);
+                if (item != null)
+                    ArrangeItem(item);
             }
         }
 

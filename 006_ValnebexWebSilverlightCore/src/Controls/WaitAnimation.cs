@@ -30,12 +30,17 @@ namespace Valnebex.Web.Silverlight.Core.Controls
         {
             WaitAnimation control = d as WaitAnimation;
 
-            // Unlike VideoMatrixItem, there is no OnApplyTemplate override, so a value set before
-            // the template loads is not shown until it changes again.
+            // A value set before the template loads is shown by OnApplyTemplate once it does.
             if (control.IsSpinning)
                 VisualStateManager.GoToState(control, "Spinning", true);
             else
                 VisualStateManager.GoToState(control, "Normal", true);
+        }
+
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            VisualStateManager.GoToState(this, IsSpinning ? "Spinning" : "Normal", false);
         }
 
         #endregion

@@ -64,8 +64,8 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                     // the first one.
                     foundKeyword = true;
 
-                    // Decided once from the first character of the original value and used for
-                    // every delimiter pass. Pieces x, y, z are then written as z y x.
+                    // Decided from the first character of this value; each piece decides its own
+                    // for the remaining delimiters. Pieces x, y, z are then written as z y x.
                     if (bStartsInRtl)
                     {
                         for (int iIndex = aStrings.Length - 1; iIndex >= 0; iIndex--)
@@ -75,7 +75,7 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                             {
                                 if (!foundKeyword)
                                     sStringLine += sDelimiter;
-                                sStringLine += ConvertToRtl(sString);
+                                sStringLine += (string)Convert(sString, targetType, parameter, culture);
                                 foundKeyword = false;
                             }
                             else
@@ -93,7 +93,7 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                             {
                                 if (!foundKeyword)
                                     sStringLine += sDelimiter;
-                                sStringLine += ConvertToRtl(sString);
+                                sStringLine += (string)Convert(sString, targetType, parameter, culture);
                                 foundKeyword = false;
                             }
                             else
@@ -102,8 +102,9 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                             }
                         }
                     }
-                    // The next delimiter pass splits this result, not the original value.
+                    // Each piece was already handled for the remaining delimiters, so no further pass.
                     sNewString = sStringLine;
+                    break;
                 }
             }
             return sNewString;

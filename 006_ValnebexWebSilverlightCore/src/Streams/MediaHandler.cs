@@ -35,7 +35,7 @@ namespace Valnebex.Web.Silverlight.Core.Streams
 
         #region Properties
         long _currentTimeStamp = 0;
-        private Thread _jpegDisplayThread = null;
+        private volatile Thread _jpegDisplayThread = null;
         WaveFormatEx _waveFormatEx = null;
         Queue<Frame> _framesQueue = new Queue<Frame>();
 
@@ -206,7 +206,10 @@ namespace Valnebex.Web.Silverlight.Core.Streams
         /// </summary>
         protected override void CloseMedia()
         {
-
+            lock (this)
+            {
+                _jpegDisplayThread = null;
+            }
         }
 
         /// <summary>
@@ -434,7 +437,10 @@ namespace Valnebex.Web.Silverlight.Core.Streams
                 if (_framesQueue.Count == 0)
                     return;
 
-                frame = _framesQueue.Dequeue();
+                frame = _framesQueue.Peek();
+                if (frame is VideoFrame && (frame as VideoFrame).VideoFormat == VideoFormat.JPEG)
+                    return;
+                _framesQueue.Dequeue();
 
                 // Depending on type of frame do something
                 if (frame is VideoFrame)
@@ -552,10 +558,10 @@ namespace Valnebex.Web.Silverlight.Core.Streams
             bool isCheck = false;
             double diffTimestamp=0;
 
-            while (true)
+            while (_jpegDisplayThread == Thread.CurrentThread)
             {
-                // The loop runs for the life of the process and polls every 5 ms while playback is
-                // paused or the queue is empty.
+                // The loop runs while this thread is the current display thread and polls every
+                // 5 ms while playback is paused or the queue is empty.
                 if (!CanPlay)
                 {
                     Thread.Sleep(5);
@@ -575,6 +581,8 @@ namespace Valnebex.Web.Silverlight.Core.Streams
 
                 lock (_framesQueue)
                 {
+                    if (_framesQueue.Count == 0)
+                        continue;
                     frame = _framesQueue.Dequeue();
                 }
 

@@ -248,6 +248,12 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.Activators
 
             // Reached only on success; on failure the method has already returned after reporting
             // the error.
+            if (liveSite == null)
+            {
+                AddError(LocalizationManager.Instance.LoadString("FailedFindSite", Site));
+                OnReplyFindLiveDevice(null);
+                return;
+            }
             LiveDevice liveDeviceToFind = FindDevice(liveSite);
             if (liveDeviceToFind == null)
             {

@@ -339,9 +339,17 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.HTTP
                 return;
             }
             // Close the stream to send the body
-            stream.Close();
-            // Now, it's turn to wait for the reply into the network stream
-            objectState.Request.BeginGetResponse(OnReplyGetHttpResponse, objectState);
+            try
+            {
+                stream.Close();
+                // Now, it's turn to wait for the reply into the network stream
+                objectState.Request.BeginGetResponse(OnReplyGetHttpResponse, objectState);
+            }
+            catch
+            {
+                RaiseErrorCallback(objectState);
+                return;
+            }
         }
 
         /// <summary>

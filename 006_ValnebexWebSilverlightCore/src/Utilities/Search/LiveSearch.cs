@@ -229,7 +229,7 @@ namespace Valnebex.Web.Silverlight.Core.Utilities.Search
             }
             
             // Because we should have no problems here, try to find the _device.
-            DomainModel.LiveTree.LiveDevice liveDevice = FindDevice(site);
+            DomainModel.LiveTree.LiveDevice liveDevice = site == null ? null : FindDevice(site);
             if (liveDevice == null)
             {
                 _handler(null);

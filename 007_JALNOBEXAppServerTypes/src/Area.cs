@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Globalization;
 using System.Runtime.Serialization;
 using JALNOBEX.WebApi.Attributes;
 using JALNOBEX.WebApi.Converters;
@@ -33,7 +34,7 @@ namespace JALNOBEX.AppServer.Types
 		/// </summary>
 		public override string ToString()
 		{
-			return string.Format("{0},{1},{2},{3}", Bottom, Top, Right, Left);
+			return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", Bottom, Top, Right, Left);
 		}
 
 		/// <summary>
@@ -50,14 +51,14 @@ namespace JALNOBEX.AppServer.Types
 			if (areaArray.Length != 4)
 				throw new FormatException("s does not represent an Area in a valid format. Valid format is: #,#,#,#");
 
-			// float.Parse uses the current culture and throws FormatException on a non-numeric
+			// float.Parse uses the invariant culture and throws FormatException on a non-numeric
 			// part.
 			return new Area
 			{
-                Bottom = float.Parse(areaArray[0]),
-                Top = float.Parse(areaArray[1]),
-                Right = float.Parse(areaArray[2]),
-                Left = float.Parse(areaArray[3])
+                Bottom = float.Parse(areaArray[0], CultureInfo.InvariantCulture),
+                Top = float.Parse(areaArray[1], CultureInfo.InvariantCulture),
+                Right = float.Parse(areaArray[2], CultureInfo.InvariantCulture),
+                Left = float.Parse(areaArray[3], CultureInfo.InvariantCulture)
 			};
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using JALNOBEX.AppServer.Types;
 using JALNOBEX.AppServer.Types.AuthenticationServices;
@@ -27,6 +28,20 @@ namespace AppServerTypes.Tests
             Assert.Equal("1,0,1,0", area.ToString());
             Assert.Throws<ArgumentNullException>(() => Area.Parse(""));
             Assert.Throws<FormatException>(() => Area.Parse("1,0,1"));
+
+            // Fractions keep the point under a culture that writes a decimal comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Area half = Area.Parse("0.5,0,1,0.25");
+                Assert.Equal(0.5f, half.Bottom);
+                Assert.Equal("0.5,0,1,0.25", half.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -17,6 +17,7 @@ namespace JALNOBEX.AppServer.Types
         /// <summary>
         /// The ID of this cluster, created by the AppServer.
         /// </summary>
+        [DataMember]
         public Guid Id { get; set; }
 
         /// <summary>
@@ -24,11 +25,13 @@ namespace JALNOBEX.AppServer.Types
         /// In some cases RNVRs will hold the servers, but this is only in the event that more than one
         /// RNVR is offline.
         /// </summary>
+        [DataMember]
         public Guid PrimaryRNVR { get; set; }
 
         /// <summary>
         /// The name of this cluster.
         /// </summary>
+        [DataMember]
         public string Name { get; set; }
     }
 }

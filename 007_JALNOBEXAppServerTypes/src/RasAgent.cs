@@ -81,13 +81,12 @@ namespace JALNOBEX.AppServer.Types
         public Guid AppServerId
         {
             // AppServerId has no field of its own and reads through ParentId. When ParentId is
-            // null, Nullable.Value throws InvalidOperationException, so reading AppServerId before
-            // a parent is set fails instead of returning Guid.Empty. ParentId is excluded from
-            // both request and response, while AppServerId is sent in responses. Serializing a
-            // RasAgent with no parent therefore throws during the response, not when it is built.
-            // Callers that may hold an agent without a parent should check ParentId.HasValue
-            // before touching this property.
-            get { return ParentId.Value; }
+            // null, reading AppServerId before a parent is set returns Guid.Empty. ParentId is
+            // excluded from both request and response, while AppServerId is sent in responses.
+            // Serializing a RasAgent with no parent therefore yields Guid.Empty in the response.
+            // Callers that need to tell an unset parent from Guid.Empty should check
+            // ParentId.HasValue.
+            get { return ParentId.GetValueOrDefault(); }
             // The setter always stores a non-null value, so once AppServerId is assigned, even
             // with Guid.Empty, ParentId.HasValue stays true. The two properties share one store:
             // changing either one changes what the other reports, and there is no way to clear the

@@ -35,6 +35,19 @@ namespace AppServerTypes.Tests
         }
 
         [Fact]
+        public void ResponsesCarryTheirDataMembers_AnAgentWithoutParentAndACluster()
+        {
+            JObject agent = JObject.Parse(JsonConvert.SerializeObject(new RasAgent { Name = "ras" }));
+            Assert.Equal(Guid.Empty.ToString(), (string)agent["AppServerId"]);
+
+            Guid id = Guid.NewGuid(), primary = Guid.NewGuid();
+            JObject cluster = JObject.Parse(JsonConvert.SerializeObject(new RNVRCluster { Id = id, PrimaryRNVR = primary, Name = "north" }));
+            Assert.Equal(id.ToString(), (string)cluster["Id"]);
+            Assert.Equal(primary.ToString(), (string)cluster["PrimaryRNVR"]);
+            Assert.Equal("north", (string)cluster["Name"]);
+        }
+
+        [Fact]
         public void PolymorphicBases_AreReadAsTheirConcreteTypes()
         {
             Server nvr = JsonConvert.DeserializeObject<Server>(JsonConvert.SerializeObject(new NVR { Name = "rec", Properties = ServerProperties.AutoLogin }));

@@ -54,6 +54,8 @@ namespace QuataTec
       m_MaxIters = max_iters;
       m_delgEndOfProcessHook = delgEndOfProcessHook;
       m_RunningRequest = null;
+      m_bStop = false;
+      m_WaitEvent.Reset();
 
       // start the thread for asynchronous GET/POST write
       m_Thread = new Thread(new ThreadStart(ThreadProc));
@@ -71,7 +73,7 @@ namespace QuataTec
     /// </summary>
     public virtual void StopProcess() 
     {
-      if(m_bRunning == false)
+      if(m_bRunning == false && (m_Thread == null || m_Thread.IsAlive == false))
         return;
 
       if(m_RunningRequest != null && m_RunningRequest.HaveResponse == false)

@@ -270,7 +270,7 @@ namespace QuataTec
     /// </summary>
     public override void StopProcess() 
     {
-      if(m_bRunning == false)
+      if(m_bRunning == false && (m_Thread == null || m_Thread.IsAlive == false))
         return;
       if(m_bStop == true)
         return;

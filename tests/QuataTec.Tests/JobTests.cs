@@ -132,6 +132,13 @@ namespace QuataTec.Tests
 			Assert.InRange(Regex.Matches(m_Fixture.TakeConsole(), "Got response for <[^>]*/ack>").Count, 3, 12);
 			Thread.Sleep(300);
 			Assert.DoesNotContain("/ack>", m_Fixture.TakeConsole());
+			// A stop right after the start, before the poll thread runs, ends it too.
+			ack.StartProcess(null, 100, uint.MaxValue);
+			ack.StopProcess();
+			Thread.Sleep(500);
+			m_Fixture.TakeConsole();
+			Thread.Sleep(300);
+			Assert.DoesNotContain("/ack>", m_Fixture.TakeConsole());
 
 			// The long poll: answered with the data file's alarm when it falls due, or empty when the
 			// server's wait is over; held again, aborted by a stop.

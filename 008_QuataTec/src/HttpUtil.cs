@@ -165,9 +165,17 @@ namespace QuataTec
                 return;
             }
             // Closing the writer sends the body, so this must come before BeginGetResponse.
-            streamWriter.Close();
+            try
+            {
+                streamWriter.Close();
 
-            webState.Request.BeginGetResponse(new AsyncCallback(OnReplyGetHttpResponse), webState);
+                webState.Request.BeginGetResponse(new AsyncCallback(OnReplyGetHttpResponse), webState);
+            }
+            catch
+            {
+                RaiseErrorCallback(webState);
+                return;
+            }
         }
 
         private static void OnReplyGetHttpResponse(IAsyncResult result)

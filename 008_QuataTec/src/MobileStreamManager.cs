@@ -366,7 +366,8 @@ namespace QuataTec
                     using (MemoryStream memStreamF = new MemoryStream(aFrameBytes))
                     {
                         if (null != memStreamF)
-                            image = Image.FromStream(memStreamF);
+                            using (Image decoded = Image.FromStream(memStreamF))
+                                image = new Bitmap(decoded);
                     }
                     aFrameBytes = null;
                     if (null != image)

@@ -1043,9 +1043,7 @@ namespace ArchivePlayer
             CapVideoWindow videoWindow = FindVideoWindow(nRect);
             if (videoWindow != null)
             {
-                Point ptScreen = this.PointToScreen(e.Location);
-                Point ptClient = this.PointToClient(ptScreen);
-                HandleMouseWheel(videoWindow, ptClient, e.Delta);
+                HandleMouseWheel(videoWindow, e.Location, e.Delta);
             }
         }
         #endregion

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace AppServerTypes.Tests
 {
-    // Job 2: the methods of 007 that hold logic.
+    // The methods of 007 that hold logic.
     public class LogicTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using VideoStream = JALNOBEX.AppServer.Types.Streams.VideoStream;
 
 namespace AppServerTypes.Tests
 {
-    // Job 1: the data contracts written as a response and read as a request through WebApiConverter.
+    // The data contracts written as a response and read as a request through WebApiConverter.
     public class WebApiJsonTests
     {
         [Fact]

@@ -55,16 +55,11 @@ namespace ArchivePlayer
             {
                 int hash = 17;
                 if (DeviceAddress != null)
-                    hash = hash * 31 + HashOf(DeviceAddress.deviceAddress.deviceID);
-                if (SiteAddress != null)
-                    hash = hash * 31 + HashOf(SiteAddress.name);
+                    hash = hash * 31 + DeviceAddress.deviceAddress.deviceID.GetHashCode();
+                if (SiteAddress != null && SiteAddress.name != null)
+                    hash = hash * 31 + SiteAddress.name.GetHashCode();
                 return hash;
             }
-        }
-
-        private static int HashOf(object value)
-        {
-            return value == null ? 0 : value.GetHashCode();
         }
 
         /// <summary>

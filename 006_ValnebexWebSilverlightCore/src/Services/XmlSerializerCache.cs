@@ -42,17 +42,14 @@ namespace Valnebex.Web.Silverlight.Core.Services
         /// <returns></returns>
         public static XmlSerializer GetSerializer(Type type)
         {
-            if (!s_serializers.ContainsKey(type))
+            lock (s_locker)
             {
-                lock (s_locker)
-                {
-                    // Checked again under the lock so that two threads missing the same type do
-                    // not both call Add, which throws on a duplicate key.
-                    if (!s_serializers.ContainsKey(type))
-                        s_serializers.Add(type, new XmlSerializer(type));
-                }
+                // Looked up and added under the lock only, as a Dictionary may not be read while
+                // another thread adds to it.
+                if (!s_serializers.ContainsKey(type))
+                    s_serializers.Add(type, new XmlSerializer(type));
+                return s_serializers[type];
             }
-            return s_serializers[type];
         }
 
         /// <summary>

@@ -16,17 +16,14 @@ namespace QuataTec.Services
 
         public static XmlSerializer GetSerializer(Type type)
         {
-            if (!s_serializers.ContainsKey(type))
+            lock (s_locker)
             {
-                lock (s_locker)
-                {
-                    // Checked again inside the lock so two threads that both missed the first
-                    // check add the type only once.
-                    if (!s_serializers.ContainsKey(type))
-                        s_serializers.Add(type, new XmlSerializer(type));
-                }
+                // Looked up and added under the lock only, as a Dictionary may not be read while
+                // another thread adds to it.
+                if (!s_serializers.ContainsKey(type))
+                    s_serializers.Add(type, new XmlSerializer(type));
+                return s_serializers[type];
             }
-            return s_serializers[type];
         }
 
         public static XmlSerializer GetResponseSerializer()

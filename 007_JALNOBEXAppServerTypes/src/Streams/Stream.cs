@@ -124,6 +124,8 @@ namespace JALNOBEX.AppServer.Types.Streams
 						ResolutionY = jtoken.Value<int>("ResolutionY"),
 						GopSize = jtoken.Value<int>("GopSize"),
 						Quality = jtoken.Value<float>("Quality"),
+						EncodingProfile = jtoken["EncodingProfile"] == null ? default(EncodingProfiles) : GetEnumValue<EncodingProfiles>(jtoken, "EncodingProfile"),
+						ConstantBitRate = jtoken.Value<bool>("ConstantBitRate"),
 					};
 					break;
 			}

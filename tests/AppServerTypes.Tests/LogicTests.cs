@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.Serialization;
 using JALNOBEX.AppServer.Types;
 using JALNOBEX.AppServer.Types.AuthenticationServices;
 using JALNOBEX.AppServer.Types.ExportMedia;
@@ -70,6 +71,8 @@ namespace AppServerTypes.Tests
             Assert.Equal(3.7f, video.Quality);
             Assert.Equal(12.5f, video.FPS);
             Assert.True(video.NvrStreamingInfo.RtspUri == IGCompatibleMediaUri.Parse("rtsp://127.0.0.1/s"));
+            VideoStream profiled = (VideoStream)Stream.Create(JObject.Parse("{\"SourceType\":\"VideoSource\",\"Encoding\":0,\"EncodingProfile\":\"High\",\"ConstantBitRate\":true," + common + "}"));
+            Assert.True(profiled.EncodingProfile == EncodingProfiles.High && profiled.ConstantBitRate);
 
             AudioStream audio = Assert.IsType<AudioStream>(Stream.Create(JObject.Parse("{\"SourceType\":\"AudioSource\",\"Encoding\":0,\"SampleRate\":8000," + common + "}")));
             Assert.Equal(8000, audio.SampleRate);
@@ -133,7 +136,7 @@ namespace AppServerTypes.Tests
         }
 
         [Fact]
-        public void ServerReport_AddError_KeepsEachErrorOnce()
+        public void ServerReport_AddError_KeepsEachErrorOnce_AlsoThroughTheDataContract()
         {
             ServerReport report = new ServerReport();
             report.AddError("timeout");
@@ -141,6 +144,11 @@ namespace AppServerTypes.Tests
             report.AddError("refused");
             report.Errors[0] = "changed";
             Assert.Equal(new[] { "refused", "timeout" }, report.Errors.OrderBy(e => e));
+
+            // a report read back through the data contract, as a service hands it on
+            string xml = "<ServerReport xmlns=\"http://PritaVio/2013/01/ServerReport\"><Errors xmlns:a=\"http://schemas.microsoft.com/2003/10/Serialization/Arrays\"><a:string>timeout</a:string></Errors></ServerReport>";
+            using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml)))
+                Assert.Equal(new[] { "timeout" }, ((ServerReport)new DataContractSerializer(typeof(ServerReport)).ReadObject(reader)).Errors);
         }
     }
 }

@@ -76,8 +76,10 @@ namespace JALNOBEX.AppServer.Types.QuickSetup
         public string[] Errors
         {
             // Hands out a copy each read, so editing the returned array leaves the report
-            // unchanged. There is no setter, so errors only come in through AddError.
+            // unchanged. The private setter is for the serializer reading a report back; otherwise
+            // errors only come in through AddError.
             get { return errorsList.ToArray(); }
+            private set { errorsList = new HashSet<string>(value); }
         }
 
         [DataMember]

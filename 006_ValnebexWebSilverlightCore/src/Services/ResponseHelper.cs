@@ -81,8 +81,9 @@ namespace Valnebex.Web.Silverlight.Core.Services
                 HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(result);
 
                 Stream responseStream = response.GetResponseStream();
-                StreamReader reader = new StreamReader(responseStream);
-                return reader.ReadToEnd();
+                using (StreamReader reader = new StreamReader(responseStream))
+                using (response)
+                    return reader.ReadToEnd();
             }
             catch { return String.Empty; }
         }

@@ -97,6 +97,8 @@ namespace QuataTec.Services
                 StreamReader strm = new StreamReader(stream);
 
                 string sReply = strm.ReadToEnd();
+                strm.Close();
+                hResponse.Close();
 
                 return sReply;
             }

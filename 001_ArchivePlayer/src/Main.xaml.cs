@@ -933,8 +933,10 @@ namespace ArchivePlayer
         //#######################CAPTION#####################
         private void OnButtonCloseClick(object sender, RoutedEventArgs e)
         {
-            // request terminate; general terminate is done on termination of recorder object
-            GoOnTerminate();
+            // request terminate; general terminate is done on termination of recorder object.
+            // A click while termination is under way leaves the running step to its reply.
+            if (m_eTerminationState == TerminationState.Notstarted)
+                GoOnTerminate();
         }
 
         //###########################################################################

@@ -375,7 +375,8 @@ namespace RennoNo
                     bool bWebServiceAndWampStarted = StartServices();
                 }
                 catch (Exception) { }
-                return ReturnCode.eOK;
+                // The same bar as the window's run: below 95 percent the configuration is not complete.
+                return nProgress < 95 ? ReturnCode.eFailed : ReturnCode.eOK;
             }
             else
             {

@@ -144,5 +144,13 @@ namespace ValnebexWebSilverlightCore.Tests
 			CookiesManager.DeleteCookie(VideoSettings.MaintainAspectRatioCookieName);
 			CookiesManager.DeleteCookie(VideoSettings.DisplayStreamStatisticsCookieName);
 		}
+
+		[Fact]
+		public void RightToLeftText_KeepsALeadingAndARepeatedDelimiter()
+		{
+			var converter = new Valnebex.Web.Silverlight.Core.Presentation.RightToLeftStringConverter();
+			Assert.Equal("-5", converter.Convert("-5", typeof(string), null, null));
+			Assert.Equal("a--b", converter.Convert("a--b", typeof(string), null, null));
+		}
 	}
 }

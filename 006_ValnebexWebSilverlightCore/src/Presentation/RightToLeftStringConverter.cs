@@ -55,9 +55,8 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                 {
                     // process it
                     sStringLine = string.Empty;
-                    // StringSplitOptions.None keeps empty pieces. They add nothing below, so runs
-                    // of a delimiter collapse to one and leading or trailing ones are dropped:
-                    // "a--b" becomes "a-b".
+                    // StringSplitOptions.None keeps empty pieces, and a delimiter goes between every
+                    // two pieces, so "-5" and "a--b" keep all their delimiters.
                     aStrings = sNewString.Split(new string[] { sDelimiter }, StringSplitOptions.None);
 
                     // Set here to mean no piece has been written yet, so no delimiter goes before
@@ -71,12 +70,12 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                         for (int iIndex = aStrings.Length - 1; iIndex >= 0; iIndex--)
                         {
                             sString = aStrings[iIndex];
+                            if (!foundKeyword)
+                                sStringLine += sDelimiter;
+                            foundKeyword = false;
                             if (sString.Length > 0)
                             {
-                                if (!foundKeyword)
-                                    sStringLine += sDelimiter;
                                 sStringLine += (string)Convert(sString, targetType, parameter, culture);
-                                foundKeyword = false;
                             }
                             else
                             {
@@ -89,12 +88,12 @@ namespace Valnebex.Web.Silverlight.Core.Presentation
                         for (int iIndex = 0; iIndex < aStrings.Length; iIndex++)
                         {
                             sString = aStrings[iIndex];
+                            if (!foundKeyword)
+                                sStringLine += sDelimiter;
+                            foundKeyword = false;
                             if (sString.Length > 0)
                             {
-                                if (!foundKeyword)
-                                    sStringLine += sDelimiter;
                                 sStringLine += (string)Convert(sString, targetType, parameter, culture);
-                                foundKeyword = false;
                             }
                             else
                             {

@@ -321,8 +321,10 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
                     ((IDropHighlight)dropHost).DoHighlight(false);
                 }
 
-                // Remove the item from the drag and drop host
-                ((Panel)host).Children.Remove(element);
+                // Remove the item from the drag and drop host; without a template the dragged
+                // visual is the user's own element, which stays.
+                if (element != AssociatedObject)
+                    ((Panel)host).Children.Remove(element);
 
                 // DragDropEnd subscribers run before the target's DropExecute. DragDropEnd gets
                 // null mouse args, while DropExecute gets the release args.
@@ -337,9 +339,10 @@ namespace Valnebex.Web.Silverlight.Core.Behaviors
             {
                 // ---- No drop completed 
                 Panel host = (Panel)FindDragDropHost(element);
-                // When dropped elsewhere, the dragged visual is removed from the host and no drop
-                // events are raised.
-                host.Children.Remove(element);
+                // When dropped elsewhere, the dragged visual is removed from the host (unless it is
+                // the user's own element) and no drop events are raised.
+                if (element != AssociatedObject)
+                    host.Children.Remove(element);
             }
         }
 

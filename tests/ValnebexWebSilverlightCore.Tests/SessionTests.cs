@@ -87,6 +87,8 @@ namespace ValnebexWebSilverlightCore.Tests
 			using (var plugin = new Plugin(18103))
 			{
 				Plugin.LogIn("admin", "admin", remember: true, automatically: true);
+				// the password is kept out of the page's cookies, which the server and the page's scripts see
+				Assert.Null(CookiesManager.GetCookie(LoginViewModel.PasswordCookieName));
 				Plugin.Trigger(new Button(), "Click", new LogoutAction()).RaiseClick();
 				Plugin.Pump(() => Plugin.Current is LoginViewModel);
 
@@ -103,6 +105,8 @@ namespace ValnebexWebSilverlightCore.Tests
 				CookiesManager.DeleteCookie(LoginViewModel.UserNameCookieName);
 				CookiesManager.DeleteCookie(LoginViewModel.PasswordCookieName);
 				CookiesManager.DeleteCookie(LoginViewModel.AutoLoginCookieName);
+				System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Remove(LoginViewModel.PasswordCookieName);
+				System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Save();
 				Assert.Null(CookiesManager.GetCookie(LoginViewModel.UserNameCookieName));
 			}
 		}

@@ -1,6 +1,7 @@
 namespace Valnebex.Web.Silverlight.Core.Actions
 {
     using global::System;
+    using global::System.IO.IsolatedStorage;
     using global::System.Windows.Controls;
 
     using Valnebex.Web.Silverlight.Core.AppModel;
@@ -25,19 +26,23 @@ namespace Valnebex.Web.Silverlight.Core.Actions
                 var loginViewModel = (LoginViewModel)ApplicationDataManager.Instance.ApplicationModel.CurrentMasterViewModel;
                 if (!loginViewModel.TryingLoggin)
                 {
-                    // Update Cookies
+                    // Update Cookies; the password is kept in the application's isolated storage,
+                    // which the page and the server never see, and no longer in a cookie
                     if (loginViewModel.RememberCredentials)
                     {
                         CookiesManager.SetCookie(LoginViewModel.UserNameCookieName, loginViewModel.User);
-                        CookiesManager.SetCookie(LoginViewModel.PasswordCookieName, loginViewModel.Password);
+                        CookiesManager.DeleteCookie(LoginViewModel.PasswordCookieName);
+                        IsolatedStorageSettings.ApplicationSettings[LoginViewModel.PasswordCookieName] = loginViewModel.Password;
                         CookiesManager.SetCookie(LoginViewModel.AutoLoginCookieName, loginViewModel.LoginAutomatically.ToString());
                     }
                     else
                     {
                         CookiesManager.DeleteCookie(LoginViewModel.UserNameCookieName);
                         CookiesManager.DeleteCookie(LoginViewModel.PasswordCookieName);
+                        IsolatedStorageSettings.ApplicationSettings.Remove(LoginViewModel.PasswordCookieName);
                         CookiesManager.DeleteCookie(LoginViewModel.AutoLoginCookieName);
                     }
+                    IsolatedStorageSettings.ApplicationSettings.Save();
 
                     // Try login
                     loginViewModel.IsLoginFailed = false;

@@ -1,4 +1,5 @@
 using System;
+using System.IO.IsolatedStorage;
 using System.Windows.Controls;
 using Valnebex.Web.Silverlight.Core.AppModel;
 using Valnebex.Web.Silverlight.Core.Data;
@@ -18,7 +19,8 @@ namespace Valnebex.Web.Silverlight.Core.Actions
 
             string userNameCookie = CookiesManager.GetCookie(LoginViewModel.UserNameCookieName);
 
-            string passwordCookie = CookiesManager.GetCookie(LoginViewModel.PasswordCookieName);
+            string passwordCookie;
+            IsolatedStorageSettings.ApplicationSettings.TryGetValue(LoginViewModel.PasswordCookieName, out passwordCookie);
 
             string autoLoginCookie = CookiesManager.GetCookie(LoginViewModel.AutoLoginCookieName);
 

@@ -1,4 +1,7 @@
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Windows;
 using System.Windows.Browser;
 using System.Windows.Controls;
@@ -7,6 +10,7 @@ using Valnebex.Web.Silverlight.Core.Actions;
 using Valnebex.Web.Silverlight.Core.AppModel;
 using Valnebex.Web.Silverlight.Core.Localization;
 using Valnebex.Web.Silverlight.Core.Services;
+using Valnebex.Web.Silverlight.Core.Services.ServiceModel;
 using Xunit;
 
 namespace ValnebexWebSilverlightCore.Tests
@@ -108,6 +112,29 @@ namespace ValnebexWebSilverlightCore.Tests
 				System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Remove(LoginViewModel.PasswordCookieName);
 				System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Save();
 				Assert.Null(CookiesManager.GetCookie(LoginViewModel.UserNameCookieName));
+			}
+		}
+
+		[Fact]
+		public void AReplyThatStartsWithALineBreak_IsRead()
+		{
+			string xml = "\r\n<?xml version=\"1.0\" encoding=\"utf-8\"?><Response><Header><Result>0</Result><Description>ok</Description></Header></Response>";
+			Assert.Equal("ok", ResponseHelper.GetResponseFromWebResponse(new Reply(xml)).Header.Description);
+			Assert.Equal("ok", ResponseHelper.GetResponseFromWebResponse(new Reply(xml), typeof(Response)).Header.Description);
+		}
+
+		private sealed class Reply : WebResponse
+		{
+			private readonly string m_Text;
+
+			public Reply(string text)
+			{
+				m_Text = text;
+			}
+
+			public override Stream GetResponseStream()
+			{
+				return new MemoryStream(Encoding.UTF8.GetBytes(m_Text));
 			}
 		}
 	}

@@ -205,10 +205,11 @@ namespace Valnebex.Web.Silverlight.Core.Services
 
 
                 char[] buffer = new char[2];
-                // ReadToEnd empties the reader for logging, so the following Read fills nothing
-                // and the buffer stays as two null characters. The rewind branch is then the one
-                // taken.
+                // ReadToEnd empties the reader for logging, so the reader is rewound before the
+                // peek at the first two characters.
                 LogService.LogInfo("GetResponseFromWebResponse: Got - " + reader.ReadToEnd());
+                responseStream.Position = 0;
+                reader.DiscardBufferedData();
                 reader.Read(buffer, 0, 2);
 
                 if (new string(buffer) != "\r\n")
@@ -252,8 +253,10 @@ namespace Valnebex.Web.Silverlight.Core.Services
                 StreamReader reader = new StreamReader(responseStream);
 
                 char[] buffer = new char[2];
-                // As above, the logged ReadToEnd drains the reader before the peek.
+                // As above, the reader is rewound after the logged ReadToEnd, before the peek.
                 LogService.LogErrorInfo("GetResponseFromWebResponse: Got - " + reader.ReadToEnd());
+                responseStream.Position = 0;
+                reader.DiscardBufferedData();
                 reader.Read(buffer, 0, 2);
 
                 if (new string(buffer) != "\r\n")
@@ -268,8 +271,8 @@ namespace Valnebex.Web.Silverlight.Core.Services
                 {
                     // Continue reading
                     XmlSerializer ser = new XmlSerializer(type);
-                    // Parses the raw stream, not the reader, so any peeked characters are not
-                    // skipped here.
+                    // Parses the raw stream past the CRLF, as the reader has buffered beyond it.
+                    responseStream.Position = 2;
                     response = ser.Deserialize(responseStream) as HeaderedResponse;
                 }
             }
